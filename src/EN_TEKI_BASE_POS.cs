@@ -1,0 +1,42 @@
+/// <summary>
+/// Five rows (HI, MHI, MID, MLO, LOW) of seven columns; row r, column c is r*7+c, e.g. POS_MID_CC
+/// is 2*7+3 = 17.
+/// </summary>
+public enum EN_TEKI_BASE_POS
+{
+    POS_HI_LL,
+    POS_HI_LR,
+    POS_HI_CL,
+    POS_HI_CC,
+    POS_HI_CR,
+    POS_HI_RL,
+    POS_HI_RR,
+    POS_MHI_LL,
+    POS_MHI_LR,
+    POS_MHI_CL,
+    POS_MHI_CC,
+    POS_MHI_CR,
+    POS_MHI_RL,
+    POS_MHI_RR,
+    POS_MID_LL,
+    POS_MID_LR,
+    POS_MID_CL,
+    POS_MID_CC,
+    POS_MID_CR,
+    POS_MID_RL,
+    POS_MID_RR,
+    POS_MLO_LL,
+    POS_MLO_LR,
+    POS_MLO_CL,
+    POS_MLO_CC,
+    POS_MLO_CR,
+    POS_MLO_RL,
+    POS_MLO_RR,
+    POS_LOW_LL,
+    POS_LOW_LR,
+    POS_LOW_CL,
+    POS_LOW_CC,
+    POS_LOW_CR,
+    POS_LOW_RL,
+    POS_LOW_RR,
+}
