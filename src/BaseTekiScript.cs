@@ -178,7 +178,7 @@ public class BaseTekiScript : MonoBehaviour
 			float radius = AtkData[MyTekiSc.NextAtkNo].HaniRange  * (1.0f/MyTekiSc.gameObject.transform.localScale.x) * 1.05f;
 
 			// AlarmScriptをプールから引っ張ってくる
-			go = BManagerSc.PlayerPoolObj[(int)(EN_POOL.ATK_ALARM)].GetInstance();
+			go = BManagerSc.PlayerPoolObj[(int)(EN_POOL_OBJ.ATK_ALARM)].GetInstance();
 			if (go != null)
 			{				
 				// The alarm is parented to the enemy, so it moves with it.
@@ -214,7 +214,7 @@ public class BaseTekiScript : MonoBehaviour
 		float rand_x = Random.Range(-2.5f, 2.5f);
 		float rand_y = Random.Range(-4.0f, 4.0f);
 		// AlarmScriptをプールから引っ張ってくる
-		go = BManagerSc.PlayerPoolObj[(int)(EN_POOL.ATK_ALARM)].GetInstance();
+		go = BManagerSc.PlayerPoolObj[(int)(EN_POOL_OBJ.ATK_ALARM)].GetInstance();
 		if (go != null)
 		{
 			go.transform.position = new Vector3(rand_x, rand_y, 0.0f);
@@ -243,7 +243,7 @@ public class BaseTekiScript : MonoBehaviour
 		float radius = AtkData[ano].HaniRange  * 1.05f;
 
 		// AlarmScriptをプールから引っ張ってくる
-		go = BManagerSc.PlayerPoolObj[(int)(EN_POOL.ATK_ALARM)].GetInstance();
+		go = BManagerSc.PlayerPoolObj[(int)(EN_POOL_OBJ.ATK_ALARM)].GetInstance();
 		if (go != null)
 		{
 			// Placed where the player is at the moment of each shot, so later shots follow the

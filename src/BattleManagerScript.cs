@@ -1154,7 +1154,7 @@ public class BattleManagerScript : MonoBehaviour
             // Only the third slot gets the passive bonus added to its chance.
             if (i == 2)
             {
-                tmp_kakuOne = kaku[i] + (float)PDataMSc.Passive_Data[(int)EN_PASSIVE_DATA.INDEX_RECIPE_KAKU];
+                tmp_kakuOne = kaku[i] + (float)PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_TAKARA_KAKU_UP];
             }
             else
             {

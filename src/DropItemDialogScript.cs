@@ -27,11 +27,11 @@ public class DropItemDialogScript : MonoBehaviour
     public void SetSkinDialog(EN_ITEM_KIND[] vskins,bool[] new_flg)
     {
         int hyoujicount = 0;
-        // vskins and new_flg must be no longer than the slot arrays. A KIND_NONE entry hides its
+        // vskins and new_flg must be no longer than the slot arrays. An EN_NON_ITEM entry hides its
         // slot.
         for (int i = 0; i < vskins.Length; i++)
         {
-            if (vskins[i] != EN_ITEM_KIND.KIND_NONE)
+            if (vskins[i] != EN_ITEM_KIND.EN_NON_ITEM)
             {
                 // The item kind value is used directly as an index into the item data table.
                 IconImage[i].sprite = ItemIconAtlas.GetSprite(SingletonMonoBehaviour<PlayerDataManagerScript>.Instance.ExItemData.param[(int)vskins[i]].IconName);

@@ -16,5 +16,6 @@ public enum EN_GAME_STATUS
     RUN_END,
     PAUSE,
     GAMEOVER,
-    GAMECLEAR
+    GAMECLEAR,
+    BOSS_RUN
 }

@@ -85,6 +85,7 @@ public class GameManagerScript : SingletonMonoBehaviour<GameManagerScript> {
 	}
 	//ウェブビューで表示2
 	public void WebKoukokuView(){
+		Instantiate (PreWebViewObj);
 	}
 
 	//*******************メインのシステム***************************
@@ -100,6 +101,7 @@ public class GameManagerScript : SingletonMonoBehaviour<GameManagerScript> {
 
 	//CheckRanking用
 	public void CheckRankingSignIn(){
+		iOSRankingUtility.Auth (AuthCallBack);
 	}
 	bool AuthIfNeeded()
 	{
@@ -125,6 +127,7 @@ public class GameManagerScript : SingletonMonoBehaviour<GameManagerScript> {
 	}
 	//ランキング画面出す
 	public void ViewRank(){
+		iOSRankingUtility.ShowLeaderboardUI ();
 	}
 	//ランキング送る
 	public void SendRank(long score){
@@ -194,10 +197,14 @@ public class GameManagerScript : SingletonMonoBehaviour<GameManagerScript> {
 	}
 	private void OnEnable()
 	{
+		RakutenRewardEventListener.NotifyUserInfoChanged += NotifyUserInfoChanged;
+		RakutenRewardEventListener.NotifyStateChanged += NotifyStateChanged;
 	}
 
 	private void OnDisable()
 	{
+		RakutenRewardEventListener.NotifyUserInfoChanged -= NotifyUserInfoChanged;
+		RakutenRewardEventListener.NotifyStateChanged -= NotifyStateChanged;
 	}
 	//コールバック登録ステータス
 	private void NotifyStateChanged(RakutenRewardStatus status)

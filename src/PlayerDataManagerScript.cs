@@ -587,8 +587,6 @@ public class PlayerDataManagerScript : SingletonMonoBehaviour<PlayerDataManagerS
         {
             if (a == (int)EN_PASSIVE_KIND.EN_HP_UP ||
                 a == (int)EN_PASSIVE_KIND.EN_ATKNUM_UP ||
-                a == (int)EN_PASSIVE_KIND.EN_MOVE_HINDER_DOWN ||
-                a == (int)EN_PASSIVE_KIND.EN_MUTEKI_TOWER_DOWN ||
                 a == (int)EN_PASSIVE_KIND.EN_COMBO_LV1_ACTION ||
                 a == (int)EN_PASSIVE_KIND.EN_COMBO_LV2_ACTION ||
                 a == (int)EN_PASSIVE_KIND.EN_COMBO_LV3_ACTION

@@ -1243,7 +1243,7 @@ public class PlayerScript : MonoBehaviour {
         // The weak-spot marker is drawn at z = -14 so it sits in front of the scene.
         tpos.z = -15.0f + 1f;
         //弱点の処理。
-        GameObject obj = BattleMSc.PlayerPoolObj[(int)(EN_PLAYER_POOL.WEAK)].GetInstance();
+        GameObject obj = BattleMSc.PlayerPoolObj[(int)(EN_POOL_OBJ.WEAK)].GetInstance();
         if (obj != null)
         {
             obj.transform.position = tpos;
@@ -1379,7 +1379,7 @@ public class PlayerScript : MonoBehaviour {
         bool bigAtk = false;
         //チュートリアルにはクリティカルがない
         float ftRitu = Random.Range(0.0f, 100.0f);
-        if ((int)(BattleMSc.TutoKind) == (int)(EN_TUTO_KIND.SONOTA))
+        if ((int)(BattleMSc.TutoKind) == (int)(EN_TUTORIAL_KIND.TUTO_NON))
         {
             // The critical chance is 5% plus the passive bonus, and it applies only outside
             // tutorials. A critical multiplies damage by 2 times Passive_Data[10].
@@ -1507,19 +1507,19 @@ public class PlayerScript : MonoBehaviour {
         // Combo invulnerability triggers only on the exact hit counts 50, 150, 300 and 500, and
         // only if the matching item has been acquired. Because of the equality checks, each
         // milestone fires once per streak.
-        if (ComboCount == 50 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM.COMBO50)] > 0)
+        if (ComboCount == 50 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM_KIND.EN_COMBO_LV1_ACTION)] > 0)
         {
             return 1;
         }
-        else if (ComboCount == 150 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM.COMBO150)] > 0)
+        else if (ComboCount == 150 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM_KIND.EN_COMBO_LV2_ACTION)] > 0)
         {
             return 2;
         }
-        else if (ComboCount == 300 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM.COMBO300)] > 0)
+        else if (ComboCount == 300 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM_KIND.EN_COMBO_LV3_ACTION)] > 0)
         {
             return 3;
         }
-        else if (ComboCount == 500 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM.COMBO500)] > 0)
+        else if (ComboCount == 500 && PDataMSc.GameData.ItemLv[(int)(EN_ITEM_KIND.EN_COMBO_LV4_ACTION)] > 0)
         {
             return 4;
         }

@@ -89,7 +89,7 @@ public class ShopManagerScript : MonoBehaviour {
         {
             Purch.Buy_Ticket_L_Consumable();
         }
-        else if (kakin_kind == EN_BUY_KIND.TICKET_ONE)
+        else if (kakin_kind == EN_BUY_KIND.ONE_TICKET_S)
         {
             Purch.Buy_Ticket_ONE_Consumable();
         }

@@ -61,7 +61,7 @@ public class WaveScript : MonoBehaviour
 						AllTekiFlg = false;
 					}
 					//撃破時判断
-					if (TekiSc[i].Teki_Status < EN_TEKI_STATUS.HP_0) {
+					if (TekiSc[i].Teki_Status < EN_TEKI_STATUS.DIE) {
 						ZenTekiFlg = false;
 					} else {
 						if(TekiSc[i] != null){
@@ -99,7 +99,7 @@ public class WaveScript : MonoBehaviour
 			// Z is zeroed so only the 2D distance counts.
 			PlayerPos.z = 0f;
 			for (int i = 0; i < TekiCt; i++) {
-				if (TekiSc [i].Teki_Status < EN_TEKI_STATUS.HP_0) {
+				if (TekiSc [i].Teki_Status < EN_TEKI_STATUS.DIE) {
 					Vector3 TekiPos = TekiSc [i].gameObject.transform.position;
 					TekiPos.z = 0f;
 					float dis = Vector3.Distance (PlayerPos, TekiPos);
@@ -117,7 +117,7 @@ public class WaveScript : MonoBehaviour
 	public void DrawTekiMarker(bool flg){
 		//近い敵だけにマーカーが表示されるように。
 		for (int i = 0; i < TekiCt; i++) {
-			if (TekiSc [i].Teki_Status < EN_TEKI_STATUS.HP_0) {
+			if (TekiSc [i].Teki_Status < EN_TEKI_STATUS.DIE) {
 				// Only the nearest live enemy gets the marker; passing false turns off the markers
 				// on all live enemies.
 				if (i == NearTekiNo && flg) {
@@ -154,7 +154,7 @@ public class WaveScript : MonoBehaviour
 	//止める
 	public void WaveTekiMoveStop(){
 		for (int i = 0; i < TekiCt; i++) {
-			if (TekiSc [i].Teki_Status < EN_TEKI_STATUS.HP_0) {
+			if (TekiSc [i].Teki_Status < EN_TEKI_STATUS.DIE) {
 				TekiSc [i].MoveStop ();
 			}
 		}

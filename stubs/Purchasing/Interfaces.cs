@@ -1,0 +1,47 @@
+// Stand-in for Unity IAP's interfaces: the listener the game implements, the controller and
+// extensions the store hands it, and the store configuration the game sets.
+using System;
+
+namespace UnityEngine.Purchasing
+{
+	public interface IStoreListener
+	{
+		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+		void OnInitializeFailed(InitializationFailureReason error);
+		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+	}
+
+	public interface IStoreController
+	{
+		ProductCollection products { get; }
+		void InitiatePurchase(Product product);
+	}
+
+	public interface IStoreExtension
+	{
+	}
+
+	public interface IExtensionProvider
+	{
+		T GetExtension<T>() where T : IStoreExtension;
+	}
+
+	public interface IAppleExtensions : IStoreExtension
+	{
+		void RestoreTransactions(Action<bool> callback);
+	}
+
+	public interface IPurchasingModule
+	{
+	}
+
+	public interface IStoreConfiguration
+	{
+	}
+
+	public interface IGooglePlayConfiguration : IStoreConfiguration
+	{
+		void SetPublicKey(string key);
+	}
+}
