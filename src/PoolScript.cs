@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// One prefab's object pool: copies are made inactive up front, GetInstance hands out an inactive
 /// one made active (or a new one while under the maximum, else null), and a copy goes back by
-/// being deactivated. Every interval seconds, idle copies beyond the up-front number are destroyed.
+/// being deactivated.
 /// </summary>
 public class PoolScript : MonoBehaviour
 {
@@ -12,11 +12,8 @@ public class PoolScript : MonoBehaviour
 	GameObject PreObj;
 	// 作れる最大数
 	int MaxCount;
-	// 初めに作っておく数 ( 減らす時もこの数は残す )
+	// 初めに作っておく数
 	int PrepareCount;
-	// 余った物を減らす間隔 ( 秒 )
-	float Interval;
-	float IntervalCt;
 	// プールしている物
 	List<GameObject> PoolList;
 
@@ -38,8 +35,6 @@ public class PoolScript : MonoBehaviour
 		sc.PreObj = obj;
 		sc.MaxCount = max_count;
 		sc.PrepareCount = prepare_count;
-		sc.Interval = interval;
-		sc.IntervalCt = 0.0f;
 		sc.PoolList = new List<GameObject>();
 
 		// 初めの分を作っておく
@@ -82,23 +77,5 @@ public class PoolScript : MonoBehaviour
 		go.SetActive(false);
 		PoolList.Add(go);
 		return go;
-	}
-
-	void Update()
-	{
-		IntervalCt += Time.unscaledDeltaTime;
-		if (IntervalCt < Interval) return;
-		IntervalCt = 0.0f;
-
-		// 使っていない物を, 初めに作った数まで減らす
-		PoolList.RemoveAll(o => o == null);
-		for (int i = PoolList.Count - 1; i >= 0 && PoolList.Count > PrepareCount; i--)
-		{
-			if (!PoolList[i].activeSelf)
-			{
-				Destroy(PoolList[i]);
-				PoolList.RemoveAt(i);
-			}
-		}
 	}
 }

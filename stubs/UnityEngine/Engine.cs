@@ -69,6 +69,7 @@ namespace UnityEngine
 			try { build(); } finally { Deferring = false; }
 			foreach (GameObject g in objects.Skip(first).ToArray())
 				if (!g.destroyed && !g.isAsset && g.transform.parent == null) Awaken(g);
+			RunDestroys(false);   // duplicates that destroyed themselves in Awake go before any Start
 		}
 
 		// ---- frames ----
@@ -84,7 +85,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
 			ResumeCoroutines(Coroutine.Phase.EndOfFrame);
 			AfterFrame?.Invoke(Time.deltaTime);
-			RunDestroys();
+			RunDestroys(true);
 			Input.EndFrame();
 			if (PendingLoad != null && PendingLoad.allowSceneActivation)
 			{
@@ -145,12 +146,12 @@ namespace UnityEngine
 		}
 
 		internal static void QueueDestroy(Object obj, float t) { destroyQueue.Add(new KeyValuePair<Object, float>(obj, t)); }
-		static void RunDestroys()
+		static void RunDestroys(bool frameEnd)
 		{
 			var due = new List<Object>();
 			for (int i = 0; i < destroyQueue.Count; i++)
 			{
-				float left = destroyQueue[i].Value - Time.deltaTime;
+				float left = destroyQueue[i].Value - (frameEnd ? Time.deltaTime : 0f);
 				if (destroyQueue[i].Value <= 0f || left <= 0f) { due.Add(destroyQueue[i].Key); destroyQueue.RemoveAt(i); i--; }
 				else destroyQueue[i] = new KeyValuePair<Object, float>(destroyQueue[i].Key, left);
 			}
