@@ -109,6 +109,7 @@ public static class GameHost
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 		{
 			GameObject g = t.gameObject;
+			if (g.GetComponentsInParent<Canvas>().Any(c => !c.enabled)) continue;
 			foreach (Graphic gr in g.GetComponents<Graphic>())
 			{
 				if (!gr.enabled) continue;

@@ -60,10 +60,13 @@ public static class Kit
 		return g;
 	}
 
-	/// <summary>A screen canvas with scaler and raycaster.</summary>
+	/// <summary>A screen canvas with scaler and raycaster, covering the screen as an overlay canvas does.</summary>
 	public static GameObject Canvas(string name, Transform parent = null)
 	{
 		GameObject g = UI(name, parent);
+		var rt = (RectTransform)g.transform;
+		rt.sizeDelta = new Vector2(Screen.width, Screen.height);
+		if (parent == null) rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 		g.AddComponent<Canvas>();
 		g.AddComponent<CanvasScaler>();
 		g.AddComponent<GraphicRaycaster>();

@@ -106,30 +106,30 @@ public class RakutenReward
 	public void OpenSignin ()
 	{
 		if (GetStatus () == RakutenRewardStatus.Offline) {
-			Debug.Log ("Rakuten Reward sign-in: offline");
+			Engine.Print ("Rakuten Reward sign-in: offline");
 			return;
 		}
 		signedIn = true;
-		Debug.Log ("Rakuten Reward sign-in: signed in");
+		Engine.Print ("Rakuten Reward sign-in: signed in");
 	}
 
 	public void OpenPortal ()
 	{
 		if (GetStatus () == RakutenRewardStatus.Offline) {
-			Debug.Log ("Rakuten Reward portal: offline");
+			Engine.Print ("Rakuten Reward portal: offline");
 			return;
 		}
-		Debug.Log ("Rakuten Reward portal: " + (signedIn ? "signed in" : "not signed in") + ", " + point + " point, "
+		Engine.Print ("Rakuten Reward portal: " + (signedIn ? "signed in" : "not signed in") + ", " + point + " point, "
 			+ unclaimed.Count + " unclaimed");
 		foreach (Achievement a in unclaimed) {
-			Debug.Log ("  unclaimed: " + a.GetName () + " " + a.GetPoint () + " point");
+			Engine.Print ("  unclaimed: " + a.GetName () + " " + a.GetPoint () + " point");
 		}
 	}
 
 	public void UpdateMissionList ()
 	{
 		foreach (RakutenRewardMission m in Missions) {
-			Debug.Log ("Rakuten Reward mission: " + m.Name + " " + m.Point + " point" + (completed.Contains (m.ActionId) ? " (achieved)" : ""));
+			Engine.Print ("Rakuten Reward mission: " + m.Name + " " + m.Point + " point" + (completed.Contains (m.ActionId) ? " (achieved)" : ""));
 		}
 	}
 
@@ -144,7 +144,7 @@ public class RakutenReward
 		Achievement a = new Achievement (mission);
 		unclaimed.Add (a);
 		if (!mission.Custom && uiEnabled) {
-			Debug.Log ("Rakuten Reward: mission achieved: " + mission.Name + " " + mission.Point + " point");
+			Engine.Print ("Rakuten Reward: mission achieved: " + mission.Name + " " + mission.Point + " point");
 		}
 		RakutenRewardEventListener.RaiseAchievement (a);
 		NotifyUserInfo ();

@@ -5,6 +5,6 @@ public static class SocialConnector
 {
 	public static void Share (string text, string url = null, string textureUrl = null)
 	{
-		Debug.Log ("Share sheet: " + text + (url != null ? "\n" + url : "") + (textureUrl != null ? "\nimage: " + textureUrl : ""));
+		Engine.Print ("Share sheet: " + text + (url != null ? "\n" + url : "") + (textureUrl != null ? "\nimage: " + textureUrl : ""));
 	}
 }

@@ -128,6 +128,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+		public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
 		public bool CompareTag(string t) { return go.CompareTag(t); }
 		public void SendMessage(string method, object value = null, SendMessageOptions opt = SendMessageOptions.RequireReceiver) { go.SendMessage(method, value, opt); }
 		public void SendMessage(string method, SendMessageOptions opt) { go.SendMessage(method, null, opt); }
@@ -272,6 +273,12 @@ namespace UnityEngine
 				if (c != null) return c;
 			}
 			return default(T);
+		}
+		public T[] GetComponentsInParent<T>()
+		{
+			var list = new List<T>();
+			for (Transform t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
+			return list.ToArray();
 		}
 		public bool CompareTag(string t) { return tag == t; }
 

@@ -276,7 +276,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() { return new Scene(Engine.ActiveScene); }
 		/// <summary>Switches at the end of the frame, as Unity does.</summary>
 		public static void LoadScene(string name) { Engine.PendingLoad = new AsyncOperation { sceneName = name, allowSceneActivation = true, progress = 0.9f }; }
-		public static void LoadScene(int index) { throw new NotSupportedException("scenes are loaded by name here"); }
 		/// <summary>Progress stops at 0.9 while allowSceneActivation is false.</summary>
 		public static AsyncOperation LoadSceneAsync(string name)
 		{

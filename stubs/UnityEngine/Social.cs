@@ -67,14 +67,14 @@ namespace UnityEngine
 		public static void ShowLeaderboardUI ()
 		{
 			if (!Online ()) {
-				Debug.Log ("Leaderboard: not signed in or offline");
+				Engine.Print ("Leaderboard: not signed in or offline");
 				return;
 			}
-			Debug.Log ("Leaderboard" + (boards.Count == 0 ? ": no scores" : ""));
+			Engine.Print ("Leaderboard" + (boards.Count == 0 ? ": no scores" : ""));
 			foreach (KeyValuePair<string, Dictionary<string, long>> board in boards) {
-				Debug.Log ("[" + board.Key + "]");
+				Engine.Print ("[" + board.Key + "]");
 				foreach (KeyValuePair<string, long> s in board.Value.OrderByDescending (s => s.Value)) {
-					Debug.Log (Rank (board.Key, s.Key) + ". " + s.Key + " " + s.Value);
+					Engine.Print (Rank (board.Key, s.Key) + ". " + s.Key + " " + s.Value);
 				}
 			}
 		}

@@ -16,7 +16,9 @@ public class WebViewObject : MonoBehaviour
 	public void LoadURL (string url)
 	{
 		this.url = url;
-		Print ();
+		if (visible) {
+			Print ();
+		}
 	}
 
 	public void SetMargins (int left, int top, int right, int bottom)
@@ -25,7 +27,9 @@ public class WebViewObject : MonoBehaviour
 		this.top = top;
 		this.right = right;
 		this.bottom = bottom;
-		Print ();
+		if (visible) {
+			Print ();
+		}
 	}
 
 	public void SetVisibility (bool visible)
@@ -36,7 +40,7 @@ public class WebViewObject : MonoBehaviour
 
 	void Print ()
 	{
-		Debug.Log ("WebView " + (visible ? "shows " : "hidden: ") + url + " margins left " + left + " top " + top
+		Engine.Print ("WebView " + (visible ? "shows " : "hidden: ") + url + " margins left " + left + " top " + top
 			+ " right " + right + " bottom " + bottom);
 	}
 }
