@@ -16,7 +16,7 @@ public static class TitleScene
 		Managers.Build();
 
 		GameObject canvas = Kit.Canvas("TitleCanvas");
-		Kit.Label("TitleLogo", canvas.transform, "ディメンターズ・レポート");
+		Kit.Label("TitleLogo", canvas.transform, "Title");
 		Kit.Button("StartButton", canvas.transform, "TAP TO START");           // TouchGamen
 		GameObject ranking = Kit.Button("RankingButton", canvas.transform, "ランキング"); // ViewLeaderButton
 		Kit.Button("ShareButton", canvas.transform, "シェア");                   // SharButtonOn

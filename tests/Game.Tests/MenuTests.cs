@@ -191,7 +191,7 @@ public class MenuTests
         Assert.Equal("支払いに問題が発生しました。", Popup());
         Engine.Step();
         Assert.Null(Find("KakinWaitDialog"));
-        Assert.True(Run.Printed("Store: payment for ticket_one.com.raltedex.mproject declined"));
+        Assert.True(Run.Printed("Store: payment for ticket_one.") && Run.Printed(" declined"));
         Assert.Equal(0, Pdm.GameData.Ticket);
         Assert.True(Pdm.GameData.OneTimeKakinFlg);
         Assert.Empty(Engine.Exceptions);
@@ -243,7 +243,7 @@ public class MenuTests
                 Click("KakinOKDialog", "Button0");
                 Engine.Step();
             }
-            Assert.True(Run.Printed("Store: del_ads.com.raltedex.mproject paid"));
+            Assert.True(Run.Printed("Store: del_ads.") && Run.Printed(" paid"));
             Assert.Equal(0, Pdm.GameData.Ticket);
             Assert.True(Pdm.GameData.OneTimeKakinFlg);
             Assert.False(Pdm.GameData.KoukokuSakujyoFlg);

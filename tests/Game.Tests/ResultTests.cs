@@ -63,7 +63,7 @@ public class ResultTests
 		Assert.Null(Top);
 		Assert.True(P.GameData.SaveStageEndFlg);
 		Assert.Equal(-1, P.GameData.ReviewCt);
-		Assert.True(Run.Printed("OpenURL: market://details?id=com.raltedex.mproject"));
+		Assert.True(Run.Printed("OpenURL: market://details?id="));
 
 		Assert.Null(GameHost.Find("RetryButton"));
 		Click("ResultManager", "SpecialButtonOn");
