@@ -5,7 +5,6 @@ using System;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.U2D;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -62,7 +61,8 @@ public static class BattleScene
 		GameObject autoScale = Kit.Obj("AutoScaleObj");
 		autoScale.AddComponent<AnimeViewAutoScale>();
 
-		// 床と壁 ( 画面は横 6.4, 縦 11.36 ) 主人公は床の少し上 ( -4.125 ) から落ちて着地する
+		// Floor and walls (the screen is 6.4 x 11.36). The hero starts a little above the floor and
+		// lands on it: its jumps are only filled on landing.
 		GameObject yuka = Box("Yuka", null, "YukaTag", new Vector2(0, -6.3f), new Vector2(12, 2));
 		Box("KabeLeft", null, "KabeTag", new Vector2(-3.7f, 0), new Vector2(1, 20));
 		Box("KabeRight", null, "KabeTag", new Vector2(3.7f, 0), new Vector2(1, 20));
@@ -97,7 +97,9 @@ public static class BattleScene
 		Set(b, "JumpBarLightImage", Img("JumpBarLight", ui.transform, false));
 		Set(b, "ExpBarLightImage", Img("ExpBarLight", ui.transform, false));
 		Set(b, "ExpHpPowerUpTextObj", Kit.Label("ExpHpPowerUpText", ui.transform, "EXP x2  HP UP").gameObject);
-		Set(b, "WaveAnimator", Anim("WaveBanner", ui.transform).GetComponent<Animator>());
+		GameObject banner = Anim("WaveBanner", ui.transform);
+		Kit.Label("WaveText", banner.transform, "STAGE START");
+		Set(b, "WaveAnimator", banner.GetComponent<Animator>());
 		Set(b, "LevelUpAnimator", Anim("LevelUp", ui.transform).GetComponent<Animator>());
 		Set(b, "DamageImageObj", Img("DamageImage", ui.transform, false).gameObject);
 		b.GameOverObj = Kit.Label("GameOver", ui.transform, "GAME OVER").gameObject.Hidden();
@@ -129,7 +131,7 @@ public static class BattleScene
 		b.PreTamasiiBase = new GameObject[5];
 		for (int i = 0; i < 5; i++) b.PreTamasiiBase[i] = Effect(((EN_TAMASII_PREFAB)i).ToString(), false, 2f);
 
-		Set(b, "PreStoryObj", StoryPrefab());
+		Set(b, "PreStoryObj", Stories.StageStartStory());   // click StageStartStoryDialog OnTap / SkipButtonOn
 		Set(b, "PrePauseObj", PausePrefab());
 		b.PreTutorial = TutorialPrefab();
 	}
@@ -140,8 +142,9 @@ public static class BattleScene
 		GameObject h = Kit.Obj("Player");
 		h.transform.position = new Vector3(0, -4.125f, 0);
 		h.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
-		// 体は原点を中心にした四角 ( 重さで飛ぶ速さが決まる: 180 / 12 = 15 )
-		// 当たり判定と攻撃範囲は, 飛んでいる間は体の中に収まるようにずらす ( 床に先に触れないように )
+		// The body is a square around the origin; the mass sets the jump speed (180 / 12 = 15).
+		// The hurt box and the attack range are offset to lie inside the body while airborne: the
+		// body's IsTouching(floor) counts them too, and they must not reach the floor first.
 		var rb = h.AddComponent<Rigidbody2D>();
 		rb.mass = 12;
 		rb.freezeRotation = true;
@@ -237,7 +240,7 @@ public static class BattleScene
 	/// <summary>The tutorial's captions, tap hand, gauge mask and image dialog (click Tutorial GamenTapOn).</summary>
 	static GameObject TutorialPrefab()
 	{
-		GameObject image = TutoImagePrefab();
+		GameObject image = Stories.TutoImage();
 		return Kit.Prefab(() =>
 		{
 			GameObject t = Kit.UI("Tutorial");
@@ -250,39 +253,6 @@ public static class BattleScene
 			Set(ts, "TapAnimator", Anim("TapHand", t.transform).GetComponent<Animator>());
 			ts.PreStoryTutoImageObj = image;
 			return t;
-		});
-	}
-
-	// The stage story and the how-to image, minimal (the story screens' own prefabs are not here yet).
-	static GameObject TutoImagePrefab()
-	{
-		return Kit.Prefab(() =>
-		{
-			GameObject g = Kit.UI("StoryTutoImage");
-			var s = g.AddComponent<StoryTutoImageScript>();
-			Set(s, "SetumeiLabel", Kit.Tmp("TutoSetumeiLabel", g.transform));
-			Set(s, "TutoSpAtlas", new SpriteAtlas());
-			Set(s, "ImageView", Img("TutoImage", g.transform));
-			return g;
-		});
-	}
-
-	static GameObject StoryPrefab()
-	{
-		GameObject image = TutoImagePrefab();
-		return Kit.Prefab(() =>
-		{
-			GameObject g = Kit.UI("StageStartStory");   // click StageStartStory OnTap / SkipButtonOn
-			var s = g.AddComponent<StageStartStoryScript>();
-			Image back = Img("StoryBack", g.transform);
-			Set(s, "BackImage", back);
-			s.BackImageObj = back.gameObject;
-			s.TextMesh = Kit.Tmp("StoryText", g.transform);
-			s.TouchLabelObj = Kit.Label("TouchLabel", g.transform, "Tap").gameObject;
-			s.SkipObj = Kit.Button("SkipButton", g.transform, "Skip");
-			Set(s, "OyaObj", g);
-			Set(s, "PreStoryImageObj", image);
-			return g;
 		});
 	}
 
@@ -362,20 +332,20 @@ public static class BattleScene
 		{
 			am.StageDatas[s].WaveObj = new[]
 			{
-				Wave(a, s, 0, 30f, EN_BASETEKI_KIND.BASE1, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_MHI_CC, 20 + s, EN_TEKI_TYPE.S),
-				Wave(a, s, 1, 30f, EN_BASETEKI_KIND.BASE1, EN_TEKI_INIT_POS.POS_LEFT_C, EN_TEKI_BASE_POS.POS_MHI_LL, 10 + s, EN_TEKI_TYPE.S),
-				Wave(a, s, 2, 30f, EN_BASETEKI_KIND.BASE2, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_HI_CC, 8 + s, EN_TEKI_TYPE.L),
+				Wave(a, s, 0, EN_BASETEKI_KIND.BASE1, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_MHI_CC, 20 + s, EN_TEKI_TYPE.S),
+				Wave(a, s, 1, EN_BASETEKI_KIND.BASE1, EN_TEKI_INIT_POS.POS_LEFT_C, EN_TEKI_BASE_POS.POS_MHI_LL, 10 + s, EN_TEKI_TYPE.S),
+				Wave(a, s, 2, EN_BASETEKI_KIND.BASE2, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_HI_CC, 5 + s, EN_TEKI_TYPE.L),
 			};
 		}
 		return a;
 	}
 
-	/// <summary>A wave (inactive until AreaManagerScript starts it) holding one enemy.</summary>
-	static GameObject Wave(GameObject area, int stage, int no, float time, EN_BASETEKI_KIND kind, EN_TEKI_INIT_POS ip, EN_TEKI_BASE_POS bp, double hp, EN_TEKI_TYPE type)
+	/// <summary>A wave (inactive until AreaManagerScript starts it) holding one enemy of hp x 10 life.</summary>
+	static GameObject Wave(GameObject area, int stage, int no, EN_BASETEKI_KIND kind, EN_TEKI_INIT_POS ip, EN_TEKI_BASE_POS bp, double hp, EN_TEKI_TYPE type)
 	{
 		GameObject w = Kit.Obj("Stage" + stage + "Wave" + no, area.transform);
 		var ws = w.AddComponent<WaveScript>();
-		ws.NextWaveTime = time;
+		ws.NextWaveTime = 30f;
 		GameObject t = Kit.Obj("Teki" + no, w.transform);
 		var ts = t.AddComponent<TekiScript>();
 		ts.BaseKind = kind;

@@ -116,7 +116,7 @@ public static class GameHost
 				string text = gr is Text tx ? tx.text : gr is TMP_Text tm ? tm.text : null;
 				if (!string.IsNullOrEmpty(text)) lines.Add(g.name + ": " + text.Replace("\n", " "));
 			}
-			if (g.name.Contains("Dialog") || g.name.Contains("Popup")) dialogs.Add(g.name);
+			if ((g.name.Contains("Dialog") || g.name.Contains("Popup")) && g.GetComponent<Canvas>() == null) dialogs.Add(g.name);
 		}
 		lines.Add("Dialogs: " + string.Join(", ", dialogs));
 		return lines;

@@ -98,7 +98,7 @@ namespace UnityEngine
 		{
 			if (other == null || !other.Live) return false;
 			foreach (Collider2D c in gameObject.GetComponentsInChildren<Collider2D>())
-				if (c.Live && c != other && c.Bounds.Overlaps(other.Bounds, Physics2D.ContactSlop)) return true;
+				if (c.Live && !c.isTrigger && c != other && c.Bounds.Overlaps(other.Bounds, Physics2D.ContactSlop)) return true;
 			return false;
 		}
 	}
@@ -250,11 +250,14 @@ namespace UnityEngine
 			return new Collision2D { collider = other, otherCollider = self, rigidbody = rb, contacts = new[] { cp }, relativeVelocity = (self.attachedRigidbody?.velocity ?? Vector2.zero) - (rb?.velocity ?? Vector2.zero) };
 		}
 
+		// To the collider's object and, as Unity does, to the object of its attached body.
 		static void Send(Collider2D target, string message, object arg)
 		{
 			if (!target.Live) return;
-			foreach (Component c in target.gameObject.components.ToArray())
-				if (c is MonoBehaviour m && m.isActiveAndEnabled) Engine.Call(m, message, arg);
+			GameObject body = target.attachedRigidbody?.gameObject;
+			foreach (GameObject g in body != null && body != target.gameObject ? new[] { target.gameObject, body } : new[] { target.gameObject })
+				foreach (Component c in g.components.ToArray())
+					if (c is MonoBehaviour m && m.isActiveAndEnabled) Engine.Call(m, message, arg);
 		}
 	}
 }
