@@ -52,7 +52,7 @@ public class AlarmScript : MonoBehaviour {
     /// </summary>
     void Update()
     {
-        // Once the enemy reaches Djing or a later status, the warning is cancelled without calling
+        // Once the enemy reaches DIE or a later status, the warning is cancelled without calling
         // AlarmEnd, so no attack lands.
         if (BaseTekiSc != null && StartAlarmFlg == true &&
             (int)BaseTekiSc.MyTekiSc.Teki_Status >= (int)EN_TEKI_STATUS.DIE)

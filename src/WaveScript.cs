@@ -70,7 +70,7 @@ public class WaveScript : MonoBehaviour
 					}
 				}
 				// Reports the clear to the area manager only once per wave, when every enemy has
-				// reached HP_0 or beyond.
+				// reached DIE or beyond.
 				if (!StageClearFlg && ZenTekiFlg) {
 					StageClearFlg = true;
 					AreaManagerSc.WaveCheckFlg = true;
