@@ -89,15 +89,12 @@ public static class GameHost
 		Input.FeedTouch(TouchPhase.Began, new Vector2(x1, y1));
 		Engine.Step();
 		int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameStep));
-		Vector2 last = new Vector2(x1, y1);
 		for (int i = 1; i <= frames; i++)
 		{
-			Vector2 p = new Vector2(x1 + (x2 - x1) * i / frames, y1 + (y2 - y1) * i / frames);
-			Input.FeedTouch(TouchPhase.Moved, p, p - last);
-			last = p;
+			Input.FeedTouch(TouchPhase.Moved, new Vector2(x1 + (x2 - x1) * i / frames, y1 + (y2 - y1) * i / frames));
 			Engine.Step();
 		}
-		Input.FeedTouch(TouchPhase.Ended, last);
+		Input.FeedTouch(TouchPhase.Ended, new Vector2(x2, y2));
 		Engine.Step();
 	}
 

@@ -20,7 +20,6 @@ namespace DG.Tweening
 		internal LoopType loopType;
 		internal bool relative, unscaled, playing = true, killed, inSequence, started;
 		internal TweenCallback onComplete;
-		public bool active => !killed;
 
 		internal abstract void Begin();
 		internal abstract void Apply(float t);
@@ -145,7 +144,6 @@ namespace DG.Tweening
 			return Add(new Tweener(duration, () => start = getter(), t => setter((int)Math.Round(start + (endValue - start) * t))));
 		}
 		internal static Tweener Make(float duration, Action begin, Action<float> apply) { return Add(new Tweener(duration, begin, apply)); }
-		public static int KillAll() { int n = running.Count; foreach (Tween t in running) t.killed = true; running.Clear(); return n; }
 	}
 
 	/// <summary>Hooks the tween update into the engine stand-in's frame (after Update, before LateUpdate).</summary>
@@ -179,7 +177,6 @@ namespace DG.Tweening
 			t.killed = true;
 		}
 		public static bool IsPlaying(this Tween t) { return t != null && !t.killed && t.playing; }
-		public static bool IsActive(this Tween t) { return t != null && !t.killed; }
 	}
 
 	public static class ShortcutExtensions
@@ -194,8 +191,7 @@ namespace DG.Tweening
 		public static Tweener DOScale(this Transform tr, Vector3 end, float d) { return V3(d, () => tr.localScale, v => { if (tr != null) tr.localScale = v; }, end, null); }
 		public static Tweener DOScale(this Transform tr, float end, float d) { return tr.DOScale(new Vector3(end, end, end), d); }
 		public static Tweener DOLocalMove(this Transform tr, Vector3 end, float d, bool snapping = false) { return V3(d, () => tr.localPosition, v => { if (tr != null) tr.localPosition = v; }, end, null); }
-		public static Tweener DOMove(this Transform tr, Vector3 end, float d, bool snapping = false) { return V3(d, () => tr.position, v => { if (tr != null) tr.position = v; }, end, null); }
-		public static Tweener DOLocalRotate(this Transform tr, Vector3 end, float d, RotateMode mode = RotateMode.Fast)
+		public static Tweener DOLocalRotate(this Transform tr, Vector3 end, float d)
 		{
 			Vector3 start = Vector3.zero;
 			return DOTween.Make(d, () => { start = tr.localEulerAngles; start = new Vector3(Wrap(start.x), Wrap(start.y), Wrap(start.z)); },
@@ -237,5 +233,4 @@ namespace DG.Tweening
 			return DOTween.Make(d, () => start = g.alpha, t => { if (g != null) g.alpha = start + (end - start) * t; });
 		}
 	}
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 }

@@ -15,9 +15,5 @@ namespace GodTouches
 		{
 			return Input.touchCount == 0 ? Vector3.zero : (Vector3)Input.GetTouch(0).position;
 		}
-		public static Vector3 GetDeltaPosition()
-		{
-			return Input.touchCount == 0 ? Vector3.zero : (Vector3)Input.GetTouch(0).deltaPosition;
-		}
 	}
 }

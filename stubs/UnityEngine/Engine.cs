@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		/// <summary>Every line the stand-ins printed (logs, opened URLs, shown ads), in order.</summary>
 		public static readonly List<string> Output = new List<string>();
-		public static bool Echo = true;
 
 		// ---- state ----
 		static readonly List<GameObject> objects = new List<GameObject>();
@@ -38,7 +37,7 @@ namespace UnityEngine
 		public static void Print(string line)
 		{
 			Output.Add(line);
-			if (Echo) Console.WriteLine(line);
+			Console.WriteLine(line);
 		}
 
 		// ---- registration ----
@@ -211,12 +210,6 @@ namespace UnityEngine
 		{
 			Exceptions.Add(ex);
 			Print("Exception: " + ex);
-		}
-
-		/// <summary>Sends a message to every live script (OnApplicationPause and the like).</summary>
-		public static void Broadcast(string name, params object[] args)
-		{
-			foreach (MonoBehaviour b in Behaviours()) Call(b, name, args);
 		}
 
 		/// <summary>Clears every object, scene, prefab, tween and setting: a fresh engine.</summary>

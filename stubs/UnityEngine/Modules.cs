@@ -2,43 +2,23 @@
 // scripts use, keeping their state so the game reads back what it set. Art is blank.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
 	public class Sprite : Object
 	{
 		public Sprite(string name) { this.name = name; }
-		public Rect rect = new Rect(0, 0, 100, 100);
 	}
-	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture { }
-	public class Material : Object { public Color color = Color.white; }
-	public class Font : Object { }
 
-	public class Renderer : Component
-	{
-		public bool enabled = true;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public Material material = new Material();
-	}
+	public class Renderer : Component { }
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
-	public class MeshRenderer : Renderer { }
-
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
-		public Color backgroundColor = Color.black;
-		public float depth;
-		public Rect rect = new Rect(0, 0, 1, 1);
 		public static Camera main
 		{
 			get
@@ -54,29 +34,16 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3((p.x - c.x) * Unit + Screen.width / 2f, (p.y - c.y) * Unit + Screen.height / 2f, p.z - c.z);
 		}
-		public Vector3 ScreenToWorldPoint(Vector3 s)
-		{
-			Vector3 c = transform.position;
-			return new Vector3((s.x - Screen.width / 2f) / Unit + c.x, (s.y - Screen.height / 2f) / Unit + c.y, s.z + c.z);
-		}
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode;
 		public Camera worldCamera;
-		public int sortingOrder;
-		public bool overrideSorting;
-		public float planeDistance = 100f;
-		public string sortingLayerName = "Default";
 	}
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha { get { return a; } set { a = Mathf.Clamp01(value); } }
 		float a = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
 
 	public static class RectTransformUtility
@@ -91,10 +58,6 @@ namespace UnityEngine
 	{
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Play(bool withChildren) { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Stop(bool withChildren) { isPlaying = false; }
-		public void Clear() { }
 	}
 
 	// ---- audio ----
@@ -114,9 +77,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool mute;
 		public bool loop;
-		public bool playOnAwake = true;
-		public float pitch = 1f;
-		public int priority = 128;
 		[NonSerialized] bool playing;
 		[NonSerialized] bool paused;
 		[NonSerialized] float elapsed;
@@ -135,8 +95,6 @@ namespace UnityEngine
 			Play();
 			elapsed = (float)(AudioSettings.dspTime - dspTime);
 		}
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) Engine.Print("SE " + c.name); }
 		public void Stop() { playing = false; paused = false; elapsed = 0f; sounding.Remove(this); }
 		public void Pause() { paused = true; }
 		public void UnPause() { paused = false; }
@@ -165,23 +123,8 @@ namespace UnityEngine
 		/// <summary>The audio clock: real time since start.</summary>
 		public static double dspTime => Time.unscaledTime;
 	}
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
-	}
 
 	// ---- animation ----
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-	public struct AnimatorStateInfo
-	{
-		internal int hash;
-		public float normalizedTime;
-		public float length;
-		public bool IsName(string name) { return hash == Animator.StringToHash(name); }
-		public int shortNameHash => hash;
-	}
-	public class RuntimeAnimatorController : Object { }
 
 	/// <summary>
 	/// Keeps parameters and the state last played. Clips with a length, and the events a clip would
@@ -190,9 +133,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
-		public AnimatorUpdateMode updateMode;
-		public RuntimeAnimatorController runtimeAnimatorController;
-		public bool keepAnimatorControllerStateOnDisable;
 		public Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public Dictionary<int, Clip> clips = new Dictionary<int, Clip>();
 		public string currentState = "";
@@ -223,7 +163,6 @@ namespace UnityEngine
 		}
 
 		public void Play(string state) { Play(state, -1, 0f); }
-		public void Play(string state, int layer) { Play(state, layer, 0f); }
 		public void Play(string state, int layer, float normalizedTime)
 		{
 			currentState = state;
@@ -231,7 +170,6 @@ namespace UnityEngine
 			stateTime = normalizedTime * (c?.length ?? 1f);
 			fired.Clear(); firedLoop = 0;
 		}
-		public void Play(int hash) { foreach (Clip c in clips.Values) if (StringToHash(c.state) == hash) { Play(c.state); return; } }
 		public void SetBool(int id, bool v) { parameters["#" + id] = v; }
 		public bool GetBool(int id) { return GetBool("#" + id); }
 		public void SetTrigger(int id) { parameters["#" + id] = true; }
@@ -240,22 +178,12 @@ namespace UnityEngine
 		public bool GetBool(string n) { return parameters.TryGetValue(n, out object v) && v is bool b && b; }
 		public void SetInteger(string n, int v) { parameters[n] = v; }
 		public int GetInteger(string n) { return parameters.TryGetValue(n, out object v) && v is int i ? i : 0; }
-		public void SetFloat(string n, float v) { parameters[n] = v; }
-		public float GetFloat(string n) { return parameters.TryGetValue(n, out object v) && v is float f ? f : 0f; }
 		public void SetTrigger(string n) { parameters[n] = true; }
-		public void ResetTrigger(string n) { parameters.Remove(n); }
-		public void Rebind() { }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
-		{
-			clips.TryGetValue(StringToHash(currentState), out Clip c);
-			float len = c?.length ?? 1f;
-			return new AnimatorStateInfo { hash = StringToHash(currentState), normalizedTime = stateTime / len, length = len };
-		}
 
 		void Tick()
 		{
 			if (destroyed || !isActiveAndEnabled) return;
-			float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+			float dt = Time.deltaTime * speed;
 			if (!clips.TryGetValue(StringToHash(currentState), out Clip c)) return;
 			string state = currentState;
 			stateTime += dt;
@@ -299,107 +227,40 @@ namespace UnityEngine
 	}
 }
 
-namespace UnityEngine.Events
-{
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-	public class UnityEvent
-	{
-		readonly List<UnityAction> calls = new List<UnityAction>();
-		public void AddListener(UnityAction a) { calls.Add(a); }
-		public void RemoveListener(UnityAction a) { calls.Remove(a); }
-		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
-	}
-	public class UnityEvent<T0>
-	{
-		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-		public void AddListener(UnityAction<T0> a) { calls.Add(a); }
-		public void RemoveListener(UnityAction<T0> a) { calls.Remove(a); }
-		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke(T0 v) { foreach (UnityAction<T0> a in calls.ToArray()) a(v); }
-	}
-}
-
 namespace UnityEngine.UI
 {
 	public class Graphic : Behaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
-		public Material material;
-		public RectTransform rectTransform => transform as RectTransform;
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
 	}
-	public class MaskableGraphic : Graphic { public bool maskable = true; }
+	public class MaskableGraphic : Graphic { }
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite;
-		public Type type;
-		public FillMethod fillMethod;
-		public bool preserveAspect;
 		float fill = 1f;
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
-		public void SetNativeSize() { }
 	}
-	public class RawImage : MaskableGraphic { public Texture texture; }
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
 		public int fontSize = 14;
-		public Font font;
-		public TextAnchor alignment;
 	}
-	public class Selectable : Behaviour { public bool interactable = true; }
-	public class Button : Selectable
-	{
-		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-	}
-	public class Toggle : Selectable
-	{
-		public bool isOn;
-		public class ToggleEvent : UnityEvent<bool> { }
-		public ToggleEvent onValueChanged = new ToggleEvent();
-	}
-	public class Slider : Selectable
+	public class Button : Behaviour { }
+	public class Slider : Behaviour
 	{
 		public float minValue = 0f;
 		public float maxValue = 1f;
-		public bool wholeNumbers;
 		float v;
-		public float value { get { return v; } set { v = Mathf.Clamp(value, minValue, maxValue); if (wholeNumbers) v = Mathf.RoundToInt(v); } }
-		public class SliderEvent : UnityEvent<float> { }
-		public SliderEvent onValueChanged = new SliderEvent();
+		public float value { get { return v; } set { v = Mathf.Clamp(value, minValue, maxValue); } }
 	}
-	public class ScrollRect : Behaviour
-	{
-		public RectTransform content;
-		public Vector2 normalizedPosition;
-		public float verticalNormalizedPosition;
-		public float horizontalNormalizedPosition;
-		public bool vertical = true, horizontal;
-	}
+	public class ScrollRect : Behaviour { }
 	public class Mask : Behaviour { }
-	public class LayoutElement : Behaviour { }
 	public class CanvasScaler : Behaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-		public ScaleMode uiScaleMode;
-		public ScreenMatchMode screenMatchMode;
-		public Vector2 referenceResolution = new Vector2(800, 600);
 		public float matchWidthOrHeight;
 	}
 	public class BaseRaycaster : Behaviour { public virtual int sortOrderPriority => int.MinValue; }
-	public class GraphicRaycaster : BaseRaycaster { public bool ignoreReversedGraphics = true; }
-}
-
-namespace UnityEngine
-{
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public class GraphicRaycaster : BaseRaycaster { }
 }
 
 namespace UnityEngine.U2D
@@ -413,13 +274,11 @@ namespace UnityEngine.U2D
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok }
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string name, IDictionary<string, object> data)
+		public static void CustomEvent(string name, IDictionary<string, object> data)
 		{
 			Engine.Print("Analytics " + name + " " + string.Join(", ", System.Linq.Enumerable.Select(data, kv => kv.Key + "=" + kv.Value)));
-			return AnalyticsResult.Ok;
 		}
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Method)] public class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -31,7 +30,6 @@ namespace UnityEngine
 		string objName;
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -80,7 +78,6 @@ namespace UnityEngine
 			if (obj == null) return;
 			Engine.QueueDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject g = target as GameObject ?? (target as Component)?.gameObject;
@@ -174,8 +171,6 @@ namespace UnityEngine
 			MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
-		public void StopCoroutine(Coroutine co) { if (co != null) co.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.Root == routine) c.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
 		public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
@@ -184,7 +179,6 @@ namespace UnityEngine
 			yield return new WaitForSeconds(time);
 			Engine.Call(this, methodName);
 		}
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class GameObject : Object
@@ -296,7 +290,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Engine.Live().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();

@@ -24,7 +24,6 @@ namespace UnityEngine
 			names.Add(name);
 			return names.Count - 1;
 		}
-		public static string LayerToName(int layer) { return layer < names.Count ? names[layer] : ""; }
 		public static int GetMask(params string[] layerNames)
 		{
 			int m = 0;
@@ -35,7 +34,6 @@ namespace UnityEngine
 
 	public struct ContactFilter2D
 	{
-		public bool useTriggers;
 		public bool useLayerMask;
 		public LayerMask layerMask;
 		public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
@@ -51,16 +49,12 @@ namespace UnityEngine
 		public Vector2 point;
 		public Vector2 normal;
 		public Collider2D collider;
-		public Collider2D otherCollider;
 	}
 
 	public class Collision2D
 	{
 		public Collider2D collider;
-		public Collider2D otherCollider;
-		public Rigidbody2D rigidbody;
 		public ContactPoint2D[] contacts;
-		public Vector2 relativeVelocity;
 		public GameObject gameObject => collider.gameObject;
 		public Transform transform => collider.transform;
 	}
@@ -77,12 +71,9 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public float gravityScale = 1f;
 		public float mass = 1f;
-		public float angularVelocity;
-		public float drag;
 		public bool simulated = true;
 		public bool freezeRotation;
 		public RigidbodyType2D bodyType;
-		public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 		public void AddForce(Vector2 force, ForceMode2D mode)
@@ -90,9 +81,6 @@ namespace UnityEngine
 			if (bodyType != RigidbodyType2D.Dynamic) return;
 			velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
 		}
-		public void MovePosition(Vector2 p) { position = p; }
-		public void Sleep() { }
-		public void WakeUp() { }
 		/// <summary>True while one of this body's colliders touches the given collider.</summary>
 		public bool IsTouching(Collider2D other)
 		{
@@ -145,7 +133,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		internal override Vector2 HalfSize => new Vector2(radius, radius);
 	}
-	public class PolygonCollider2D : BoxCollider2D { }
 
 	public static class Physics2D
 	{
@@ -245,9 +232,8 @@ namespace UnityEngine
 		{
 			Bounds2 a = self.Bounds, o = other.Bounds;
 			Vector2 point = new Vector2(Math.Max(a.min.x, o.min.x) / 2f + Math.Min(a.max.x, o.max.x) / 2f, Math.Max(a.min.y, o.min.y) / 2f + Math.Min(a.max.y, o.max.y) / 2f);
-			var cp = new ContactPoint2D { point = point, normal = (a.center - o.center).normalized, collider = other, otherCollider = self };
-			Rigidbody2D rb = other.attachedRigidbody;
-			return new Collision2D { collider = other, otherCollider = self, rigidbody = rb, contacts = new[] { cp }, relativeVelocity = (self.attachedRigidbody?.velocity ?? Vector2.zero) - (rb?.velocity ?? Vector2.zero) };
+			var cp = new ContactPoint2D { point = point, normal = (a.center - o.center).normalized, collider = other };
+			return new Collision2D { collider = other, contacts = new[] { cp } };
 		}
 
 		// To the collider's object and, as Unity does, to the object of its attached body.

@@ -11,7 +11,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum LogType { Error, Assert, Warning, Log, Exception }
 
 	public class Logger { public bool logEnabled = true; }
 
@@ -27,9 +26,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception e) { Engine.Report(e); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-		public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
 	}
 
 	public static class Application
@@ -40,7 +36,6 @@ namespace UnityEngine
 		public static string identifier = "com.example.game";
 		public static string version = "1.0";
 		public static int targetFrameRate = -1;
-		public static bool isEditor => platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.LinuxEditor;
 		public static void OpenURL(string url) { Engine.Print("OpenURL: " + url); }
 		public static void Quit() { Engine.Print("Application.Quit"); }
 	}
@@ -51,7 +46,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup => unscaledTime;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
@@ -74,7 +68,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -82,37 +75,18 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
 	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float seconds) { until = Time.unscaledTime + seconds; }
-		public override bool keepWaiting => Time.unscaledTime < until;
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> pred;
-		public WaitUntil(Func<bool> pred) { this.pred = pred; }
-		public override bool keepWaiting => !pred();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> pred;
-		public WaitWhile(Func<bool> pred) { this.pred = pred; }
-		public override bool keepWaiting => pred();
-	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal enum Phase { Start, Update, EndOfFrame }
 		readonly MonoBehaviour owner;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal readonly IEnumerator Root;
 		object waitFor;
 		float waitUntil;
 		bool endOfFrame;
 		internal bool done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; Root = routine; stack.Push(routine); }
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 		internal void Stop() { done = true; owner.coroutines.Remove(this); }
 
 		bool Waiting(Phase phase)
@@ -205,7 +179,6 @@ namespace UnityEngine
 	public static class JsonUtility
 	{
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, Resources.Json); }
-		public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), Resources.Json); }
 	}
 
 	public static class Screen
@@ -214,19 +187,15 @@ namespace UnityEngine
 		public static int height => Engine.ScreenHeight;
 		public static float dpi = 320f;
 		public static Rect safeArea => new Rect(0, 0, width, height);
-		public static bool autorotateToPortrait, autorotateToLandscapeLeft, autorotateToLandscapeRight, autorotateToPortraitUpsideDown;
-		public static int sleepTimeout;
+		public static bool autorotateToPortrait, autorotateToLandscapeLeft, autorotateToLandscapeRight;
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	// ---- input ----
 	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13, Mouse0 = 323 }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
@@ -237,22 +206,13 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		public static int touchCount => touches.Count;
 		public static Touch GetTouch(int i) { return touches[i]; }
-		public static Touch[] Touches => touches.ToArray();
-		public static Vector3 mousePosition => touches.Count > 0 ? (Vector3)touches[0].position : Vector3.zero;
-		public static bool GetMouseButtonDown(int b) { return touches.Count > 0 && touches[0].phase == TouchPhase.Began; }
-		public static bool GetMouseButton(int b) { return touches.Count > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled; }
-		public static bool GetMouseButtonUp(int b) { return touches.Count > 0 && touches[0].phase == TouchPhase.Ended; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
-		public static bool GetKeyDown(KeyCode k) { return keys.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
-		public static bool touchSupported => true;
-		public static bool multiTouchEnabled;
 
 		/// <summary>Feeds one touch for the next frame (the stand-in's own call).</summary>
-		public static void FeedTouch(TouchPhase phase, Vector2 pos, Vector2 delta = default(Vector2))
+		public static void FeedTouch(TouchPhase phase, Vector2 pos)
 		{
 			touches.Clear();
-			touches.Add(new Touch { fingerId = 0, position = pos, deltaPosition = delta, phase = phase });
+			touches.Add(new Touch { position = pos, phase = phase });
 		}
 		/// <summary>Holds a key down for the next frame (the stand-in's own call).</summary>
 		public static void FeedKey(KeyCode k) { keys.Add(k); }
@@ -267,13 +227,10 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get; }
 		public Scene(string name) { this.name = name; }
-		public bool IsValid() { return !string.IsNullOrEmpty(name); }
 	}
-	public enum LoadSceneMode { Single, Additive }
 
 	public static class SceneManager
 	{
-		public static Scene GetActiveScene() { return new Scene(Engine.ActiveScene); }
 		/// <summary>Switches at the end of the frame, as Unity does.</summary>
 		public static void LoadScene(string name) { Engine.PendingLoad = new AsyncOperation { sceneName = name, allowSceneActivation = true, progress = 0.9f }; }
 		/// <summary>Progress stops at 0.9 while allowSceneActivation is false.</summary>

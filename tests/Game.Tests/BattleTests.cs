@@ -108,7 +108,7 @@ public class BattleTests
         var b = Start();
         Input.FeedTouch(TouchPhase.Began, new Vector2(320, 300));
         Engine.Step();
-        Input.FeedTouch(TouchPhase.Moved, new Vector2(320, 200), new Vector2(0, -100));
+        Input.FeedTouch(TouchPhase.Moved, new Vector2(320, 200));
         Engine.Step();
         Assert.Equal(0.1f, Time.timeScale);
         GameHost.Click("BattleManagerObj", "StopButtonOn");

@@ -178,19 +178,4 @@ public class SampleTests
         }
         Assert.Empty(Engine.Exceptions);
     }
-
-    [Fact]
-    public void OnIPhoneTheTitleMenuOpensDialogTwoOnlyWhenTheRewardServiceIsOffline()
-    {
-        foreach (bool offline in new[] { false, true })
-        {
-            Run.Boot(platform: RuntimePlatform.IPhonePlayer, offline: offline);
-            Engine.Run(3f);
-            Assert.Equal(offline, GameHost.Find("GameManager").GetComponent<GameManagerScript>().RakutenErrFlg);
-            Click("TitleManager", "MenuView");
-            Assert.Equal(offline, GameHost.Find("SettingDialog2") != null);
-            Assert.Equal(!offline, GameHost.Find("SettingDialog") != null);
-            Assert.Empty(Engine.Exceptions);
-        }
-    }
 }

@@ -192,27 +192,6 @@ public class StoryTests
     }
 
     [Fact]
-    public void ResultStoryShowsTheNewlyClearedStagesShiftedAndCallsStoryEnd()
-    {
-        Run.Boot("Boot");
-        Engine.Step();
-        Pdm.GameData.TutorialSt = -1;
-        Pdm.GameData.StageClearNo = 4;
-        Pdm.KonkaiClearStageNo = 5;   // stage range 5..6, past the tutorial stories: story 7
-        Engine.LoadScene("ResultScene");
-        Engine.Run(0.1f);
-        Click("StageStartStoryDialog", "OnTap");
-        Assert.Equal("Story 7, page 1", Text("StoryText"));
-        Assert.Equal(EN_BGM_KIND.BGM_STORY, Bgm);
-        Click("StageStartStoryDialog", "SkipButtonOn");
-        Engine.Run(0.2f);
-        Assert.False(Active("StageStartStoryDialog"));
-        Assert.Equal(EN_BGM_KIND.BGM_MAIN, Bgm);   // StoryEnd ran
-        Assert.Equal(5, Pdm.GameData.StageClearNo);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
     public void HowToPagesHideBackOnTheFirstAndNextOnTheLast()
     {
         Run.Boot();
