@@ -18,7 +18,7 @@ public static class AreaSelectScene
 
 		GameObject canvas = Kit.Canvas("Canvas");
 		am.MainUIObj = Kit.UI("MainUI", canvas.transform);
-		am.TicketText = Kit.Tmp("TicketText", am.MainUIObj.transform);
+		am.TicketText = Kit.Tmp("TicketText", canvas.transform);   // stays in view over the item view and shop
 		var scroll = Kit.UI<AreaScrollManager>("AreaScroll", am.MainUIObj.transform);
 		scroll.Content = Kit.UI("AreaContent", scroll.transform).transform;
 		scroll.ItemHeight = 120f;

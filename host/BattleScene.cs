@@ -273,7 +273,7 @@ public static class BattleScene
 		});
 		GameObject calm = BaseTeki("BaseTeki1", false, shot);
 		GameObject shooter = BaseTeki("BaseTeki2", true, shot);
-		for (int i = 1; i <= 60; i++) Kit.Prefab("Area" + i + "Obj", () => Area(calm, shooter));
+		for (int i = 1; i <= 60; i++) Kit.Prefab("Area" + i + "Obj", () => Area(calm, shooter, i == 1));
 	}
 
 	/// <summary>An enemy's look: hit zones (normal and weak), target marker, attack point, attack
@@ -318,8 +318,9 @@ public static class BattleScene
 
 	/// <summary>Per stage: a calm enemy in the middle (it outlasts the tutorial's two demo jumps), a
 	/// calm one on the left (away from the demo swipes), then the boss wave (a shooter). Waves before
-	/// the last end on their timer after 30 seconds.</summary>
-	static GameObject Area(GameObject calm, GameObject shooter)
+	/// the last end on their timer after 30 seconds, but for the tutorial stage (area 1's first), whose
+	/// waves end only by being wiped out.</summary>
+	static GameObject Area(GameObject calm, GameObject shooter, bool tutorial)
 	{
 		GameObject a = Kit.Obj("AreaObj");
 		var am = a.AddComponent<AreaManagerScript>();
@@ -337,6 +338,7 @@ public static class BattleScene
 				Wave(a, s, 2, EN_BASETEKI_KIND.BASE2, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_HI_CC, 5 + s, EN_TEKI_TYPE.L),
 			};
 		}
+		if (tutorial) foreach (GameObject w in am.StageDatas[0].WaveObj) w.GetComponent<WaveScript>().NextWaveTime = 3600f;
 		return a;
 	}
 

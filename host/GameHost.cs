@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using GoogleMobileAds.Api;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,7 +45,7 @@ public static class GameHost
 			case "click": Click(a[1], a[2], a.Length > 3 ? (int?)int.Parse(a[3]) : null); break;
 			case "tap": Tap(F(a[1]), F(a[2])); break;
 			case "drag": Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]), F(a[5])); break;
-			case "key": Input.FeedKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); Engine.Step(); break;
+			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); break;
 			case "screen": foreach (string s in Screen()) Engine.Print(s); break;
 			default: Engine.Print("unknown command: " + a[0]); break;
 		}
@@ -52,17 +53,21 @@ public static class GameHost
 	}
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	/// <summary>The newest active object of that name (a copy may carry "(Clone)").</summary>
+	/// <summary>The newest active object of that name (a copy may carry "(Clone)"); NAME#K is the K-th
+	/// of that name in the order the screen lists them.</summary>
 	public static GameObject Find(string name)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-			.Where(g => g.name == name || g.name == name + "(Clone)")
-			.OrderByDescending(g => g.GetInstanceID()).FirstOrDefault();
+		string[] k = name.Split('#');
+		var found = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+			.Where(g => g.name == k[0] || g.name == k[0] + "(Clone)");
+		return k.Length > 1 ? found.ElementAtOrDefault(int.Parse(k[1]) - 1) : found.OrderByDescending(g => g.GetInstanceID()).FirstOrDefault();
 	}
 
-	/// <summary>What a button bound in the scene does: METHOD on the newest active object named NAME.</summary>
+	/// <summary>What a button bound in the scene does: METHOD on the newest active object named NAME
+	/// (or NAME#K), once the objects' Start has run, as Unity delivers no input before it.</summary>
 	public static void Click(string name, string method, int? arg = null)
 	{
+		Engine.RunStarts();
 		GameObject g = Find(name);
 		if (g == null) { Engine.Print("no active object named " + name); return; }
 		foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>())
@@ -74,6 +79,14 @@ public static class GameHost
 			return;
 		}
 		Engine.Print("no method " + method + " on " + name);
+	}
+
+	/// <summary>A key for one frame; the back key first closes a full-screen interstitial that is up.</summary>
+	public static void Key(KeyCode key)
+	{
+		if (key == KeyCode.Escape && InterstitialAd.CloseShown()) { Engine.Step(); return; }
+		Input.FeedKey(key);
+		Engine.Step();
 	}
 
 	public static void Tap(float x, float y)
@@ -98,7 +111,8 @@ public static class GameHost
 		Engine.Step();
 	}
 
-	/// <summary>The scene name, every active object's visible text as "Name: text", then the open dialogs.</summary>
+	/// <summary>The scene name, every active object's visible text as "Name: text", the open dialogs,
+	/// then each playing sound as "clip [loop] volume [muted]".</summary>
 	public static List<string> Screen()
 	{
 		var lines = new List<string> { "Scene: " + Engine.SceneName };
@@ -116,6 +130,8 @@ public static class GameHost
 			if ((g.name.Contains("Dialog") || g.name.Contains("Popup")) && g.GetComponent<Canvas>() == null) dialogs.Add(g.name);
 		}
 		lines.Add("Dialogs: " + string.Join(", ", dialogs));
+		lines.Add("Audio: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying)
+			.Select(s => s.clip.name + (s.loop ? " loop " : " ") + s.volume.ToString(CultureInfo.InvariantCulture) + (s.mute ? " muted" : ""))));
 		return lines;
 	}
 }

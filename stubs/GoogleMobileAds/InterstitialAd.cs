@@ -1,7 +1,7 @@
 // Stand-in for the Google Mobile Ads plug-in's InterstitialAd: loads when the network is reachable
 // (OnAdLoaded) or fails (OnAdFailedToLoad), answering on the next engine frame as the SDK answers
-// later; Show raises OnAdOpening, and InterstitialAd.CloseShown(), the viewer closing the ad (a call
-// the host or a test makes), raises OnAdClosed.
+// later; Show raises OnAdOpening, and InterstitialAd.CloseShown(), the viewer closing the ad (the
+// host's back key), raises OnAdClosed.
 using System;
 using UnityEngine;
 

@@ -76,7 +76,7 @@ namespace UnityEngine
 		{
 			Time.Advance(FrameStep);
 			Physics2D.Init();
-			foreach (MonoBehaviour b in Behaviours()) if (!b.started && b.awoken && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
+			RunStarts();
 			PhysicsStep?.Invoke(Time.deltaTime);
 			foreach (MonoBehaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "Update");
 			ResumeCoroutines(Coroutine.Phase.Update);
@@ -94,6 +94,11 @@ namespace UnityEngine
 				op.isDone = true;
 				op.progress = 1f;
 			}
+		}
+		/// <summary>Start for each active behaviour that has not started: Unity runs it before the object's first Update or input.</summary>
+		public static void RunStarts()
+		{
+			foreach (MonoBehaviour b in Behaviours()) if (!b.started && b.awoken && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
 		}
 		public static void Step(int frames) { for (int i = 0; i < frames; i++) Step(); }
 		/// <summary>Advances the given seconds of game time at the frame step.</summary>

@@ -87,7 +87,7 @@ public class BattleTests
     [Fact]
     public void WavesAdvanceOnTimerAndTheBossShotCostsAHeartThenBriefInvincibility()
     {
-        var b = Start(hpItem: true);
+        var b = Start(area: 1, hpItem: true);   // past area 1's first stage, the tutorial's, which has no wave timer
         GameObject hp0 = GameObject.Find("Hp0"), hp1 = GameObject.Find("Hp1"), atari = GameObject.Find("Atari");
         Engine.Run(30f);
         Assert.Equal(1, b.AreaMSc.WaveNo);   // the first wave timed out
@@ -161,12 +161,17 @@ public class BattleTests
         Engine.Run(10f);
         Assert.Equal(EN_TUTORIAL_KIND.TUTO_AUTO1_START, b.TutoKind);
         Assert.NotNull(GameHost.Find("Tutorial"));
+        bool leftUp = false;
         for (int i = 0; i < 7200 && b.GameStatus < EN_GAME_STATUS.GAMEOVER; i++)
         {
             Engine.Step();
             EN_TUTORIAL_KIND k = b.TutoKind;
             if (i % 15 != 0) continue;
-            if ((k == EN_TUTORIAL_KIND.TUTO_END1 || k == EN_TUTORIAL_KIND.TUTO_END2) && GameHost.Find("StoryTutoImageDialog") != null) GameHost.Click("Tutorial", "GamenTapOn");
+            if ((k == EN_TUTORIAL_KIND.TUTO_END1 || k == EN_TUTORIAL_KIND.TUTO_END2) && GameHost.Find("StoryTutoImageDialog") != null)
+            {
+                if (!leftUp) { leftUp = true; Engine.Run(40f); Assert.Equal(k, b.TutoKind); }   // the picture left up: the battle waits
+                GameHost.Click("Tutorial", "GamenTapOn");
+            }
             if (k == EN_TUTORIAL_KIND.TUTO_MANUAL1 || k == EN_TUTORIAL_KIND.TUTO_MANUAL2 || k == EN_TUTORIAL_KIND.TUTO_3) Tap();
         }
         Assert.Equal(EN_GAME_STATUS.GAMECLEAR, b.GameStatus);

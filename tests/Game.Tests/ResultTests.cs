@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using GoogleMobileAds.Api;
 using NCMB;
 using UnityEngine;
 using Xunit;
@@ -230,9 +229,9 @@ public class ResultTests
 		Assert.False(Bgm.isPlaying);
 		Assert.Equal(4, P.GameData.ZenmenAdCt);
 		int loads = Engine.Output.Count(l => l.Contains("interstitial") && l.EndsWith("loaded"));
-		Assert.True(InterstitialAd.CloseShown());
-		Engine.Step();
+		GameHost.Execute("key Escape");    // the back key closes the ad
 		Assert.True(Bgm.isPlaying);
+		Assert.Contains("Audio: BGM_", Run.Screen());
 		Assert.Equal(loads + 1, Engine.Output.Count(l => l.Contains("interstitial") && l.EndsWith("loaded")));
 	}
 
