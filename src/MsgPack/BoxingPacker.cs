@@ -76,6 +76,10 @@ namespace MsgPack
 				}
 				return;
 			}
+			if( type.Equals( typeof( string ) ) ) {
+				writer.Write((string)o);
+				return;
+			}
 			// Any IDictionary becomes a map of Count pairs, with keys and values packed
 			// recursively in enumeration order.
 			var dict = o as System.Collections.IDictionary;
