@@ -80,5 +80,6 @@ public static class iOSRankingUtility
                 Debug.Log(success ? "スコア送信成功" : "スコア送信失敗");
             };
         }
+        Social.ReportScore(score, leaderboardID, callBack);
     }
 }

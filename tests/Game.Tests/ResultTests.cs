@@ -270,7 +270,7 @@ public class ResultTests
 		iOSRankingUtility.GetMyRanking("board");    // no score on the board yet
 		Assert.False(P.RankingKousin);
 
-		Social.ReportScore(300, "board", null);
+		iOSRankingUtility.ReportScore("board", 300);
 		iOSRankingUtility.GetMyRanking("board");
 		Assert.True(P.RankUpFlg);
 		Assert.Equal(1, P.GameData.BestRankingNum);
