@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -16,15 +15,6 @@ public class StoryTests
     static string Text(string name) { return GameHost.Find(name).GetComponent<TextMeshProUGUI>().text; }
     static EN_BGM_KIND Bgm => SingletonMonoBehaviour<SoundManager>.Instance.GetPlayBGM();
     static string Area(int ano) { return Pdm.ExAreaData.param[ano].AreaName; }
-
-    /// <summary>Gives a story the pages a test reads (the data holds one placeholder page each).</summary>
-    static void Pages(int story, params string[] pages)
-    {
-        var g = SingletonMonoBehaviour<GTextDataScript>.Instance;
-        var all = (Array)typeof(GTextDataScript).GetField("Story", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(g);
-        object s = all.GetValue(story);
-        s.GetType().GetField("Page").SetValue(s, pages);
-    }
 
     /// <summary>The title, after its fade, with the given clears; settings, then the story reread screen.</summary>
     static StorySelectScript OpenStorySelect(int clearNo)
@@ -56,20 +46,19 @@ public class StoryTests
         Assert.True(Active("StoryButton1") && Active("StoryButton2"));
         Assert.False(Active("StoryButton3") || Active("StoryButton4"));
 
-        Pages(9, "First page", "Second page");
         Click("AreaNaiStory", "ButtonOn1");
         Assert.False(Active("StorySelectDialog"));
         Engine.Run(0.2f);
-        Assert.StartsWith("<alpha=#FF>Fir", Text("StoryText"));
+        Assert.StartsWith("<alpha=#FF>Sto", Text("StoryText"));
         Assert.Contains("<alpha=#00>", Text("StoryText"));
         Assert.False(Active("TouchLabel"));
 
         Click("YomikaesiStoryDialog", "OnTap");   // completes the typing
-        Assert.Equal("First page", Text("StoryText"));
+        Assert.Equal("Story 9, page 1", Text("StoryText"));
         Assert.True(Active("TouchLabel"));
         Click("YomikaesiStoryDialog", "OnTap");   // turns the page
         Engine.Run(1f);
-        Assert.Equal("<alpha=#FF>Second page", Text("StoryText"));
+        Assert.Equal("<alpha=#FF>Story 9, page 2", Text("StoryText"));
         Click("YomikaesiStoryDialog", "OnTap");   // the end: next (story 10 is read), close moved aside
         Assert.True(Active("NextButton"));
         Assert.Equal(-150f, GameHost.Find("CloseButton").transform.localPosition.x);
@@ -78,7 +67,7 @@ public class StoryTests
         Assert.False(Active("NextButton") || Active("CloseButton"));
         Assert.True(Active("SkipButton"));
         Click("YomikaesiStoryDialog", "SkipButtonOn");
-        Assert.Equal("Story 10, page 1", Text("StoryText"));
+        Assert.Equal("Story 10, page 2", Text("StoryText"));
         Assert.False(Active("NextButton") || Active("SkipButton"));   // 10 is the last read story
         Assert.Equal(0f, GameHost.Find("CloseButton").transform.localPosition.x);
         Assert.Equal(EN_BGM_KIND.BGM_STORY, Bgm);
@@ -180,6 +169,9 @@ public class StoryTests
         Engine.Step();
         Click("StageStartStoryDialog", "OnTap");
         Assert.Equal("Story 2, page 1", Text("StoryText"));
+        Click("StageStartStoryDialog", "OnTap");   // page 2, then its typing completed
+        Click("StageStartStoryDialog", "OnTap");
+        Assert.Equal("Story 2, page 2", Text("StoryText"));
         foreach (int no in new[] { 5, 6, 7 })
         {
             Click("StageStartStoryDialog", "OnTap");
