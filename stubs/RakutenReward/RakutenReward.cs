@@ -88,11 +88,6 @@ public class RakutenReward
 		return optedOut;
 	}
 
-	public void SetOptedOut (bool optOut)
-	{
-		optedOut = optOut;
-	}
-
 	public bool IsUIEnabled ()
 	{
 		return uiEnabled;
