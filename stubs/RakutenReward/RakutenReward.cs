@@ -1,7 +1,7 @@
 // Stand-in for the Rakuten Reward SDK's service: Online while the internet is reachable, Offline otherwise.
 // Its missions are its configuration (Missions, handed by the host); LogAction completes a listed mission once,
-// Claim credits its points; sign-in, opt-out and the UI switch are kept here; the portal and its own
-// notifications are printed.
+// Claim credits its points; sign-in and the UI switch are kept here; the portal and its own
+// notifications are printed (opting out is the portal's, so the user here stays opted in).
 using System.Collections.Generic;
 using UnityEngine;
 
