@@ -258,7 +258,7 @@ public static class BattleScene
 
 	// ---- areas ----
 
-	/// <summary>Every area has the same plain layout: three stages of three waves.</summary>
+	/// <summary>Every area has the same plain layout: three stages of three waves, four on the last.</summary>
 	public static void RegisterAreas()
 	{
 		GameObject shot = Kit.Prefab(() =>
@@ -317,9 +317,9 @@ public static class BattleScene
 	}
 
 	/// <summary>Per stage: a calm enemy in the middle (it outlasts the tutorial's two demo jumps), a
-	/// calm one on the left (away from the demo swipes), then the boss wave (a shooter). Waves before
-	/// the last end on their timer after 30 seconds, but for the tutorial stage (area 1's first), whose
-	/// waves end only by being wiped out.</summary>
+	/// calm one on the left (away from the demo swipes), on the last stage a calm one on the right,
+	/// then the boss wave (a shooter). Waves before the last end on their timer after 30 seconds, but
+	/// for the tutorial stage (area 1's first), whose waves end only by being wiped out.</summary>
 	static GameObject Area(GameObject calm, GameObject shooter, bool tutorial)
 	{
 		GameObject a = Kit.Obj("AreaObj");
@@ -331,12 +331,14 @@ public static class BattleScene
 		am.StageDatas = new StageDataSt[3];
 		for (int s = 0; s < 3; s++)
 		{
-			am.StageDatas[s].WaveObj = new[]
+			var waves = new System.Collections.Generic.List<GameObject>
 			{
 				Wave(a, s, 0, EN_BASETEKI_KIND.BASE1, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_MHI_CC, 20 + s, EN_TEKI_TYPE.S),
 				Wave(a, s, 1, EN_BASETEKI_KIND.BASE1, EN_TEKI_INIT_POS.POS_LEFT_C, EN_TEKI_BASE_POS.POS_MHI_LL, 10 + s, EN_TEKI_TYPE.S),
-				Wave(a, s, 2, EN_BASETEKI_KIND.BASE2, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_HI_CC, 5 + s, EN_TEKI_TYPE.L),
 			};
+			if (s == 2) waves.Add(Wave(a, s, 2, EN_BASETEKI_KIND.BASE1, EN_TEKI_INIT_POS.POS_RIGHT_C, EN_TEKI_BASE_POS.POS_MHI_RR, 10 + s, EN_TEKI_TYPE.S));
+			waves.Add(Wave(a, s, waves.Count, EN_BASETEKI_KIND.BASE2, EN_TEKI_INIT_POS.POS_TOP_CC, EN_TEKI_BASE_POS.POS_HI_CC, 5 + s, EN_TEKI_TYPE.L));
+			am.StageDatas[s].WaveObj = waves.ToArray();
 		}
 		if (tutorial) foreach (GameObject w in am.StageDatas[0].WaveObj) w.GetComponent<WaveScript>().NextWaveTime = 3600f;
 		return a;

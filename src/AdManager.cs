@@ -179,9 +179,9 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         }
 
         xpos = 0;
-        // The top edge is 57% of Screen.height in pixels, not divided by dpig; 1920 px gives
-        // 1094.4.
-        ypos = Screen.height * 0.57f;
+        // The top edge is 57% of the screen height in the same units; 1920 px at 480 dpi gives
+        // 364.8.
+        ypos = YPos * 0.57f;
 
         // ShowCustomBanner and HideCustomBanner address this ad as 0.
         AdfurikunSc.addCustomSizeAd(Cpid, xpos, ypos, Width, Height, AdfurikunBannerAd.AndroidTransition.NONE, viewflg);
@@ -316,6 +316,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         {
 
             bannerView.Destroy();
+            bannerView = null;
 
         }
     }
@@ -414,7 +415,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
             SingletonMonoBehaviour<SoundManager>.Instance.UnPauseBGM();
             BGMPauseFlg = false;
 
-            if (!CheckBanner())
+            if (CheckBanner())
             {
                 ShowBanner();
             }
@@ -426,7 +427,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     private void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs e)   //広告ネットワークから返された、広告をロードしようとしたリクエストが失敗した時
     {
         Debug.Log("全面広告 動画読み込み失敗 HandleOnAdFailedToLoad");
-        if (!CheckBanner())
+        if (CheckBanner())
         {
             ShowBanner();
         }
@@ -447,7 +448,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     private void HandleOnAdLeavingApplication(object sender, EventArgs e)   //「Home HTTP Intent」 が Ad でクリックされた時
     {
         Debug.Log("全面広告  HandleOnAdLeavingApplication");
-        if (!CheckBanner()){
+        if (CheckBanner()){
             ShowBanner();
         }
 
@@ -468,7 +469,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
             SingletonMonoBehaviour<SoundManager>.Instance.UnPauseBGM();
             BGMPauseFlg = false;
 
-            if (!CheckBanner())
+            if (CheckBanner())
             {
                 ShowBanner();
             }
@@ -525,8 +526,8 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         if (AdfuriMoviewJyunbi())
         {
             Debug.Log("アドフリの動画開始");
-            AdfuriMovieU.playMovieReward();
             PDataMSc.KoukokuWaitFlg = true;
+            AdfuriMovieU.playMovieReward();
         }
 
 
@@ -609,6 +610,11 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
                 break;
             default:
                 break;
+        }
+        // 動画が終わったら広告待ちを解除
+        if (!DougaStartFlg)
+        {
+            PDataMSc.KoukokuWaitFlg = false;
         }
     }
 

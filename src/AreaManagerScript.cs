@@ -132,13 +132,13 @@ public class AreaManagerScript : MonoBehaviour
 		int tw_no = -1;
 
 		// ウェーブの中のすべての敵を調べるために, ウェーブ敵の距離配列をクリアしておく
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < WaveTekiRange.Length; i++)
 		{
 			// Reset every frame so a wave that was wiped out since the last frame keeps the 99999
 			// sentinel and cannot win the nearest test.
 			WaveTekiRange[i] = 99999.0f;
 		}
-		// WaveTekiRange has 3 slots, so this loop throws once WaveNo reaches 3.
+		// WaveTekiRange has a slot for every wave of the stage (SetNowWaveList).
 		for (int i = 0; i < WaveNo + 1; i++)
 		{
 			// 殲滅していないウェーブの例
@@ -151,7 +151,7 @@ public class AreaManagerScript : MonoBehaviour
 
 		// 近い敵が居る場所を調べ, ターゲットを決める
 		float near_val = 99999.0f;
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < WaveTekiRange.Length; i++)
 		{
 			// Strict greater-than keeps the lower wave index on a tie, and a wave still at 99999
 			// never becomes the target.
@@ -248,6 +248,8 @@ public class AreaManagerScript : MonoBehaviour
 			NowWaveScList.Add(StageDatas[BattleManagerSc.LocalStageNo]
 				.WaveObj[i].GetComponent<WaveScript>());
 		}
+		// ウェーブの数だけ距離の枠を用意する
+		WaveTekiRange = new float[NowWaveScList.Count];
 
 		// ウェーブ移転までのカウンドダウンタイム設定
 		WaveCtDown = NowWaveScList[WaveNo].NextWaveTime;

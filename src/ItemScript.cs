@@ -146,6 +146,7 @@ public class ItemScript : MonoBehaviour
                 BackImage.sprite = ItemUIAtlas.GetSprite("item_bg");
                 // The price gets thousands separators, so 12345 shows as "12,345".
                 UseNumText.text = string.Format("{0:#,##0}", item.BuyNum);
+                UseNumText.gameObject.SetActive(true);
                 BuyButtonObj.SetActive(true);
                 // When the player is short of tickets, the button is only greyed and can still be
                 // pressed, so BuyButtonOn checks the balance again.
@@ -168,6 +169,7 @@ public class ItemScript : MonoBehaviour
             // cost of going to level 4.
             int use_ticket = (int)PDataMSc.ExItemLvData.param[(int)item.UseItemNumPattern].ItemLvupUse[now_lv - 1];
             UseNumText.text = string.Format("{0:#,##0}", use_ticket);
+            UseNumText.gameObject.SetActive(true);
             LvObj.SetActive(true);
             NowLvText.text = now_lv.ToString();
             NextLvText.text = (now_lv + 1).ToString();

@@ -343,8 +343,7 @@ public class PlayerDataManagerScript : SingletonMonoBehaviour<PlayerDataManagerS
             byte[] srcData = File.ReadAllBytes(szFile);
             var bin = AesClass.Decrypt(srcData);
             ObjectPacker objectPacker = new ObjectPacker();
-            // Only IO and format errors are caught below; any other exception from decrypting or
-            // unpacking reaches the caller.
+            // Any exception from reading, decrypting or unpacking counts as a failed read.
             gdata = objectPacker.Unpack<GameDataClass>(bin);
         }
         catch (System.IO.IOException ex)
@@ -352,7 +351,7 @@ public class PlayerDataManagerScript : SingletonMonoBehaviour<PlayerDataManagerS
             Debug.LogError("Err = " + ex.Message);
             err = true;
         }
-        catch (System.FormatException e)
+        catch (System.Exception e)
         {
             Debug.LogError("PlayerData FormatError: " + e.Message);
             err = true;

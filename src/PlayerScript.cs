@@ -537,9 +537,9 @@ public class PlayerScript : MonoBehaviour {
                     if(!teki_move_flg){
                         //角度調節
                         float angle = Mathf.Atan2(yp, xp);
-                        // A yaw rotation is set here. ActionJump overwrites the rotation from
-                        // velocity on the next airborne frame.
-                        gameObject.transform.rotation = Quaternion.Euler(0.0f, angle * Mathf.Rad2Deg + 90.0f, 0.0f);
+                        // ActionJump overwrites the rotation from velocity on the next airborne
+                        // frame.
+                        gameObject.transform.rotation = Quaternion.Euler(0.0f, 0.0f, angle * Mathf.Rad2Deg + 90.0f);
 
                         //先に速度リセットしとか。
                         MyRigidbody.velocity = Vector3.zero;
@@ -1311,11 +1311,12 @@ public class PlayerScript : MonoBehaviour {
                     return 1;
                 }
 
-                if (a.weak < b.weak)
+                // 同じ敵なら弱点を先に
+                if (a.weak > b.weak)
                 {
                     return -1;
                 }
-                if (a.weak > b.weak)
+                if (a.weak < b.weak)
                 {
                     return 1;
                 }

@@ -686,10 +686,9 @@ public class ResultManagerScript : MonoBehaviour {
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(EN_SE_SYSTEM.SE_PIKO_OK, false);
         PrezentObj.SetActive(true);
 
-        ShowDialog();
-
-        // Unlocks after ShowDialog, so a dialog that ShowDialog just opened is left unlocked.
+        // ShowDialog locks again if it opens the next dialog.
         ButtonLock = false;
+        ShowDialog();
     }
 
 

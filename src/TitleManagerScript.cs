@@ -103,13 +103,12 @@ public class TitleManagerScript : MonoBehaviour {
 
 		Debug.Log( "全面広告表示" );
 
-		// When the interstitial fails, a banner is shown instead, unless CheckBanner reports one
-		// already.
+		// When the interstitial fails, the banner is shown instead, if one was made.
 		if (AdManagerSc.ShowInterstitial() == false)
         {
 			Debug.Log( "全面広告 失敗で、 showBanner" );
 
-			if( AdManagerSc.CheckBanner() == false ) {
+			if( AdManagerSc.CheckBanner() == true ) {
 
 				//失敗の場合、Banner広告表示
 				AdManagerSc.ShowBanner();

@@ -48,45 +48,43 @@ public class WaveScript : MonoBehaviour
 		if (BattleManagerSc.GameStatus != EN_GAME_STATUS.RUN && BattleManagerSc.GameStatus != EN_GAME_STATUS.RUN_START && BattleManagerSc.GameStatus != EN_GAME_STATUS.RUN_END) {
 			return;
 		}
-		//ステージクリアしてなかったら
-		if (!ZenmetuFlg) {
-			Ms100TimeCt += Time.deltaTime;
-			//0.1秒超したら
-			if (Ms100TimeCt >= 0.1f) {
-				bool AllTekiFlg = true;
-				bool ZenTekiFlg = true;
-				for (int i = 0; i < TekiCt; i++) {
-					//全滅時判断
-					if (TekiSc[i].Teki_Status != EN_TEKI_STATUS.DESTROY) {
-						AllTekiFlg = false;
-					}
-					//撃破時判断
-					if (TekiSc[i].Teki_Status < EN_TEKI_STATUS.DIE) {
-						ZenTekiFlg = false;
-					} else {
-						if(TekiSc[i] != null){
-							TekiSc[i].MarkerOnOff(false);
-						}
+		//撃破の報告のあとも, 全員消えるまで見張る
+		Ms100TimeCt += Time.deltaTime;
+		//0.1秒超したら
+		if (Ms100TimeCt >= 0.1f) {
+			bool AllTekiFlg = true;
+			bool ZenTekiFlg = true;
+			for (int i = 0; i < TekiCt; i++) {
+				//全滅時判断
+				if (TekiSc[i].Teki_Status != EN_TEKI_STATUS.DESTROY) {
+					AllTekiFlg = false;
+				}
+				//撃破時判断
+				if (TekiSc[i].Teki_Status < EN_TEKI_STATUS.DIE) {
+					ZenTekiFlg = false;
+				} else {
+					if(TekiSc[i] != null){
+						TekiSc[i].MarkerOnOff(false);
 					}
 				}
-				// Reports the clear to the area manager only once per wave, when every enemy has
-				// reached DIE or beyond.
-				if (!StageClearFlg && ZenTekiFlg) {
-					StageClearFlg = true;
-					AreaManagerSc.WaveCheckFlg = true;
-					ZenmetuFlg = true;
-				}
-				// Once every enemy is DESTROY the wave is hidden and its enemy objects are
-				// destroyed.
-				if (AllTekiFlg) {
-					Debug.Log ("全滅した。");
-					WaveOnOff (false);
-					for (int i = 0; i < TekiCt; i++) {
-						Destroy (TekiSc[i].gameObject);
-					}
-				}
-				Ms100TimeCt -= 0.1f;
 			}
+			// Reports the clear to the area manager only once per wave, when every enemy has
+			// reached DIE or beyond.
+			if (!StageClearFlg && ZenTekiFlg) {
+				StageClearFlg = true;
+				AreaManagerSc.WaveCheckFlg = true;
+				ZenmetuFlg = true;
+			}
+			// Once every enemy is DESTROY the wave is hidden and its enemy objects are
+			// destroyed.
+			if (AllTekiFlg) {
+				Debug.Log ("全滅した。");
+				WaveOnOff (false);
+				for (int i = 0; i < TekiCt; i++) {
+					Destroy (TekiSc[i].gameObject);
+				}
+			}
+			Ms100TimeCt -= 0.1f;
 		}
 	}
 	//一番近い敵の距離を返し、NearTekiNoに近い敵の番号を保存

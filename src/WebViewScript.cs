@@ -59,7 +59,7 @@ public class WebViewScript : MonoBehaviour {
         // Hidden before destroying so the native view does not linger on screen until the destroy
         // takes effect at frame end.
         webViewObject.SetVisibility(false);
-        Destroy(webViewObject);
+        Destroy(webViewObject.gameObject);
         Destroy(gameObject);
         gameObject.SetActive(false);
 
@@ -112,7 +112,7 @@ public class WebViewScript : MonoBehaviour {
 
             Debug.Log("タイムスケーる 1");
             Time.timeScale = 1f;
-            Destroy(webViewObject);
+            Destroy(webViewObject.gameObject);
             Destroy(gameObject);
         }
     }

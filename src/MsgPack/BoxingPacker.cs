@@ -122,6 +122,7 @@ namespace MsgPack
 					return;
 				}
 			}
+			throw new NotSupportedException();
 		}
 
 		public object Unpack(Stream strm)

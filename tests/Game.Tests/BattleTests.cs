@@ -81,6 +81,7 @@ public class BattleTests
         Engine.Run(2f);
         Assert.Equal(need - teki.Exp, PD.GameData.NextPlayerLvExp);
         Assert.Equal(1, b.AreaMSc.WaveNo);
+        Assert.True(teki == null);   // the wiped-out wave's enemies are destroyed
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -248,6 +249,32 @@ public class BattleTests
         Assert.Equal((false, true), (atari.activeSelf, p.MutekiBarObj.activeSelf));
         Engine.Run(3.1f);
         Assert.Equal((true, false), (atari.activeSelf, p.MutekiBarObj.activeSelf));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AStrikeOverAnEnemysBodyAndWeakSpotHitsTheWeakSpotAndTheRangeCountsWhatIsInside()
+    {
+        var b = Start();
+        GameObject hani = Field<GameObject>(b.PlayerSc, "AtkHaniObj");
+        hani.SetActive(true);
+        Vector2 offset = hani.GetComponent<BoxCollider2D>().offset;
+        void Aim(Vector3 at) { hani.transform.position += at - hani.transform.TransformPoint(offset); }   // the range's centre onto at
+        Aim(Live().Single().GetComponentsInChildren<TekiHitBaiScript>().Single(h => h.HitType == EN_HIT_TYPE.WEAK).transform.position);
+        typeof(PlayerScript).GetMethod("AtkStart", Any).Invoke(b.PlayerSc, null);
+        Assert.NotNull(GameHost.Find("WEAK"));
+
+        var range = hani.GetComponent<PlayerAtkHaniScript>();
+        Aim(new Vector3(50, 50, 0));
+        GameObject[] two = { new GameObject("A"), new GameObject("B") };
+        foreach (GameObject g in two) { g.AddComponent<BoxCollider2D>().isTrigger = true; g.transform.position = new Vector3(50, 50, 0); }
+        Engine.Step();
+        two[0].transform.position = new Vector3(-50, 50, 0);
+        Engine.Step();
+        Assert.True(range.AtkOnFlg);   // one is still inside
+        two[1].transform.position = new Vector3(-50, 50, 0);
+        Engine.Step();
+        Assert.False(range.AtkOnFlg);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -27,5 +27,6 @@ public class LibraryTests
         Assert.Equal("abc", Encoding.UTF8.GetString((byte[])packer.Unpack(packer.Pack("abc"))));   // strings come back raw
 
         Assert.Throws<FormatException>(() => packer.Unpack(bytes.Take(bytes.Length - 3).ToArray()));
+        Assert.Throws<NotSupportedException>(() => packer.Pack(new object[] { 1, DateTime.Now }));   // nothing it cannot write is counted
     }
 }

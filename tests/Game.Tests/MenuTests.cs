@@ -37,6 +37,7 @@ public class MenuTests
         string data = Open(() => Pdm.GameData.StageClearNo = 6);
         Assert.Equal(3, Find("AreaContent").transform.childCount);
         Assert.Contains("AreaName: Area 3", Run.Screen());
+        Assert.True(Run.Printed("Adfurikun banner : shown 320x266.66666 at (0, " + 568 * 0.57f + ")"));   // 57% down the 1136 px screen, in the same 160-dpi units as its size
         Click("AreaScroll", "SelectArea", 3);
         Assert.Equal(0, Pdm.GameData.ZenkaiSelectAreaNo);
 

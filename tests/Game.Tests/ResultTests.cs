@@ -142,6 +142,7 @@ public class ResultTests
 		Assert.Equal("1", Text("TicketText"));
 		Assert.NotNull(GameHost.Find("PresentPlus"));
 		Assert.False(Bgm.mute);
+		Assert.False(P.KoukokuWaitFlg);             // the video ended: no longer waiting for an ad
 
 		P.GameData.MovieMitaCt = 5;
 		P.GameData.PlayCt = 6;
