@@ -57,6 +57,10 @@ public class ItemViewScript : MonoBehaviour
     /// 強化アニメーション
     /// </summary>
     [SerializeField] Animator LevelUpAnimator;
+    /// <summary>
+    /// アニメーションを消すタイマー
+    /// </summary>
+    private Coroutine UpgradeTimer, BuyTimer;
 
     /// <summary>
     /// Awake変数初期化
@@ -285,9 +289,9 @@ public class ItemViewScript : MonoBehaviour
         LevelUpAnimator.gameObject.transform.position = pos;
         // Restarts from the first frame so repeated taps replay the effect.
         LevelUpAnimator.Play("Init", 0, 0f);
-        // Each call starts its own 0.5 s timer, so an earlier timer can hide the effect of a later
-        // tap early.
-        StartCoroutine(DrawUpgradeCoroutine());
+        // A later tap restarts the 0.5 s timer, so the replayed effect runs its full time.
+        if (UpgradeTimer != null) { StopCoroutine(UpgradeTimer); }
+        UpgradeTimer = StartCoroutine(DrawUpgradeCoroutine());
     }
     private IEnumerator DrawUpgradeCoroutine()
     {
@@ -303,7 +307,8 @@ public class ItemViewScript : MonoBehaviour
         pos.z = BuyAnimator.gameObject.transform.position.z;
         BuyAnimator.gameObject.transform.position = pos;
         BuyAnimator.Play("Init", 0, 0f);
-        StartCoroutine(DrawBuyAnimeCoroutine());
+        if (BuyTimer != null) { StopCoroutine(BuyTimer); }
+        BuyTimer = StartCoroutine(DrawBuyAnimeCoroutine());
     }
     private IEnumerator DrawBuyAnimeCoroutine()
     {

@@ -172,6 +172,7 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
+		public void StopCoroutine(Coroutine routine) { routine.Stop(); }
 
 		public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
 		IEnumerator InvokeLater(string methodName, float time)
