@@ -194,7 +194,7 @@ public class BaseTekiScript : MonoBehaviour
 
 			// ここでZ位置を調整する
 			Vector3 vec3 = go.transform.position;
-			vec3.z = -15.0f;
+			vec3.z = (float)EN_OBJ_Z.TEKI_ALARM;
 			go.transform.position = vec3;
 
 			// BaseTekiScriptクラスと敵アクション番号を渡す　ReleaseTekiの中も同様
@@ -228,7 +228,7 @@ public class BaseTekiScript : MonoBehaviour
 
 		// ここでZ位置を調整する
 		Vector3 vec3 = go.transform.position;
-		vec3.z = -15.0f;
+		vec3.z = (float)EN_OBJ_Z.TEKI_ALARM;
 		go.transform.position = vec3;
 
 		// BaseTekiScriptクラスと敵アクション番号を渡す　ReleaseTekiの中も同様
@@ -259,7 +259,7 @@ public class BaseTekiScript : MonoBehaviour
 
 		// ここでZ位置を調整する
 		Vector3 vec3 = go.transform.position;
-		vec3.z = -15.0f;
+		vec3.z = (float)EN_OBJ_Z.TEKI_ALARM;
 		go.transform.position = vec3;
 
 		// BaseTekiScriptクラスと敵アクション番号を渡す　ReleaseTekiの中も同様

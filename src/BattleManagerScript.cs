@@ -601,7 +601,7 @@ public class BattleManagerScript : MonoBehaviour
     {
         Debug.LogWarning("SetPoolData");
 
-        PlayerPoolObj = new PoolScript[18];
+        PlayerPoolObj = new PoolScript[(int)EN_POOL_OBJ.POOL_MAX_COUNT];
         PlayerPoolObj[0] = PoolScript.GetObjectPool(PrePoolObj[0], 10, 5, 30);
         PlayerPoolObj[1] = PoolScript.GetObjectPool(PrePoolObj[1], 40, 30, 30);
         PlayerPoolObj[2] = PoolScript.GetObjectPool(PrePoolObj[2], 50, 20, 30);
@@ -1086,7 +1086,7 @@ public class BattleManagerScript : MonoBehaviour
         // roll. If that item is already owned, nothing is dropped at all and there is no ticket.
         if (StageNo == 0 && PDataMSc.GameData.StageClearNo <= 0)
         {
-            if (PDataMSc.GameData.ItemLv[9] == 0)
+            if (PDataMSc.GameData.ItemLv[(int)EN_ITEM_KIND.EN_COMBO_LV1_ACTION] == 0)
             {
                 Debug.Log("ステージ1 の 宝");
 
@@ -1271,7 +1271,7 @@ public class BattleManagerScript : MonoBehaviour
         // Wall effects are pinned to z 13 whatever depth the caller passes in.
         pos.z = 13f;
 
-        GameObject TmpObj = PlayerPoolObj[0].GetInstance();
+        GameObject TmpObj = PlayerPoolObj[(int)EN_POOL_OBJ.KABE_EFFECT].GetInstance();
         if (TmpObj != null)
         {
             TmpObj.transform.position = pos;
@@ -1525,7 +1525,7 @@ public class BattleManagerScript : MonoBehaviour
         // becomes negative as well.
         int NoTarget = TekiDamageNum % 3;
 
-        return PlayerPoolObj[6 + NoTarget].GetInstance();
+        return PlayerPoolObj[(int)EN_POOL_OBJ.DAMAGE_JIMEN_1 + NoTarget].GetInstance();
     }
 
     public GameObject GetTekiDieObj()
@@ -1534,7 +1534,7 @@ public class BattleManagerScript : MonoBehaviour
 
         int NoTarget = TekiDieNum % 3;
 
-        return PlayerPoolObj[11 + NoTarget].GetInstance();
+        return PlayerPoolObj[(int)EN_POOL_OBJ.DIE_JIMEN_1 + NoTarget].GetInstance();
     }
 
 

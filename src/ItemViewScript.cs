@@ -71,9 +71,9 @@ public class ItemViewScript : MonoBehaviour
         ItemObjList = new List<GameObject>();
         OsusumeItemList = new List<EN_ITEM_KIND>();
         SortList = new List<ItemSortClass>();
-        // The value 57 is the item count. Both this loop and MakeItems assume param and ItemLv
+        // EN_ITEM_MAXNUM (57) is the item count. Both this loop and MakeItems assume param and ItemLv
         // hold at least that many entries.
-        for (int ii = 0; ii < 57; ii++)
+        for (int ii = 0; ii < (int)EN_ITEM_KIND.EN_ITEM_MAXNUM; ii++)
         {
             // An Osusume value of 0 keeps the item out of recommendations entirely.
             if (PDataMSc.ExItemData.param[ii].Osusume != 0)
@@ -210,7 +210,7 @@ public class ItemViewScript : MonoBehaviour
     private void MakeItems()
     {
         // Tab 0 is recommendations. Every other tab value is compared against the item's RareNum.
-        if ((int)Active_Tab == 0)//おすすめ
+        if (Active_Tab == EN_ITEM_TAB.OSUSUME)//おすすめ
         {
             MakeOsusume();
             DrawOsusume();
@@ -219,7 +219,7 @@ public class ItemViewScript : MonoBehaviour
         {
             ScrollObj.SetActive(true);
             NotOsusumeTextObj.SetActive(false);
-            for (int ii = 0; ii < 57; ii++)
+            for (int ii = 0; ii < (int)EN_ITEM_KIND.EN_ITEM_MAXNUM; ii++)
             {
                 if (PDataMSc.ExItemData.param[ii].RareNum == (int)Active_Tab)
                 {

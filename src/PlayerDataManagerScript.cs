@@ -140,7 +140,7 @@ public class PlayerDataManagerScript : SingletonMonoBehaviour<PlayerDataManagerS
         // read item levels; calling SetPassiveData before Start would hit a null array.
         DropSkinData = new EN_ITEM_KIND[3];
         NewSkinFlg = new bool[3];
-        Passive_Data = new double[17];
+        Passive_Data = new double[(int)EN_PASSIVE_KIND.EN_MAX_NUM];
         for (int a = 0; a < 3; a++)
         {
             DropSkinData[a] = EN_ITEM_KIND.EN_NON_ITEM;
@@ -260,9 +260,9 @@ public class PlayerDataManagerScript : SingletonMonoBehaviour<PlayerDataManagerS
         {
             InitItemData();
         }
-        else if (GameData.ItemLv.Count < 57)//1 = ハートなし 57
+        else if (GameData.ItemLv.Count < (int)EN_ITEM_KIND.EN_ITEM_MAXNUM)//1 = ハートなし 57
         {
-            for (int a = GameData.ItemLv.Count; a < 57; a++)
+            for (int a = GameData.ItemLv.Count; a < (int)EN_ITEM_KIND.EN_ITEM_MAXNUM; a++)
             {
                 GameData.ItemLv.Add(0);
                 GameData.ChItemLv.Add(99);
@@ -297,7 +297,7 @@ public class PlayerDataManagerScript : SingletonMonoBehaviour<PlayerDataManagerS
         {
             Debug.LogError("全アイテム数 設定。絶対このまま出荷しないよ");
             // Indices 0 and 1 are skipped, so only kinds 2 to 56 get the debug level.
-            for (int a = 2; a < 57; a++)
+            for (int a = 2; a < (int)EN_ITEM_KIND.EN_ITEM_MAXNUM; a++)
             {
                 AddItemData((EN_ITEM_KIND)a, true, SingletonMonoBehaviour<GameManagerScript>.Instance.Deb_AllItem_Num);
             }
@@ -452,7 +452,7 @@ public class PlayerDataManagerScript : SingletonMonoBehaviour<PlayerDataManagerS
         GameData.ChItemLv = new List<int>();
         GameData.NewItemFlg = new List<bool>();
         // Always 57 slots, indexed by EN_ITEM_KIND; level 0 means not owned.
-        for (int a = 0; a < 57; a++)//2 = ハートなし 56
+        for (int a = 0; a < (int)EN_ITEM_KIND.EN_ITEM_MAXNUM; a++)//2 = ハートなし 56
         {
             GameData.ItemLv.Add(0);
             GameData.ChItemLv.Add(99);

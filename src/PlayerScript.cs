@@ -1088,7 +1088,7 @@ public class PlayerScript : MonoBehaviour {
         {
             //レベルアップすると変更されるので、起動した時だけ見た目を変える。
             MaxHp = 1;
-            MaxHp += Mathf.RoundToInt((float)PDataMSc.Passive_Data[7]);
+            MaxHp += Mathf.RoundToInt((float)PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_HP_UP]);
             switch (BattleMSc.KoukokuKouka)
             {
                 case EN_DOUGAKOUKOKU_KIND.NORMAL:
@@ -1110,8 +1110,8 @@ public class PlayerScript : MonoBehaviour {
 
             }
             ReqJumpCt();
-            ComboSc.SetComboTime((float)PDataMSc.Passive_Data[9]);
-            BaseSlowCt = 2.0f + (float)PDataMSc.Passive_Data[13];
+            ComboSc.SetComboTime((float)PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_TIME]);
+            BaseSlowCt = 2.0f + (float)PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_SLOWTIME];
         }
         // The level is 0-based, so it indexes ExPlayerData directly. DrawPlayerLv adds 1 when
         // showing it.
@@ -1121,20 +1121,20 @@ public class PlayerScript : MonoBehaviour {
     void ReqAtk(int plv)
     {
         Atk = ExPlayerData[plv].AtkNum;
-        Atk *= PDataMSc.Passive_Data[5];
+        Atk *= PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_ATK_UP];
         AtkKeisuu = ExPlayerData[plv].AtkKeisuu;
     }
     //ジャンプ回数のクリア処理
     void ReqJumpCt()
     {
         MaxJumpCt = InitMaxJumpCount;
-        MaxJumpCt += Mathf.RoundToInt((float)(PDataMSc.Passive_Data[6]));
+        MaxJumpCt += Mathf.RoundToInt((float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_ATKNUM_UP]));
     }
     //攻撃後無敵時間の調整
     void ReqMutekiTime()
     {
         BaseMutekiTime = 1.0f;
-        BaseMutekiTime += (float)PDataMSc.Passive_Data[16];
+        BaseMutekiTime += (float)PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_MUTEKI_TIME_UP];
     }
     
     void CreatePlayerData()
@@ -1383,18 +1383,18 @@ public class PlayerScript : MonoBehaviour {
         if ((int)(BattleMSc.TutoKind) == (int)(EN_TUTORIAL_KIND.TUTO_NON))
         {
             // The critical chance is 5% plus the passive bonus, and it applies only outside
-            // tutorials. A critical multiplies damage by 2 times Passive_Data[10].
-            float fctRitu = 5.0f + (float)(PDataMSc.Passive_Data[11]);
+            // tutorials. A critical multiplies damage by 2 times the EN_CRITICAL_DAMAGE passive.
+            float fctRitu = 5.0f + (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_CRITICAL_KAKU]);
             if (ftRitu < fctRitu)
             {
-                tHitStopBai = 2.0f * (float)(PDataMSc.Passive_Data[10]);
+                tHitStopBai = 2.0f * (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_CRITICAL_DAMAGE]);
                 bigAtk = true;
             }
         }
         float wBai = 1.0f;
         if (weak_flg)
         {
-            wBai = (float)(PDataMSc.Passive_Data[12]);
+            wBai = (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_WEAK_DAMAGE]);
         }
         //攻撃値と、敵へのダメージ
         int fComboCnt = ComboCount;
@@ -1410,12 +1410,12 @@ public class PlayerScript : MonoBehaviour {
         {
             // Hit damage = Atk × hit-zone multiplier × critical factor × weak-spot factor × combo
             // multiplier. On the very first hit of a streak (count 0) the passive combo bonus in
-            // Passive_Data[8] is left out; from the second hit onward it is included.
+            // EN_COMBO_UP is left out; from the second hit onward it is included.
             tAtkP = Atk * bai * tHitStopBai * wBai * ComboBai[fComboCnt];
         }
         else
         {
-            tAtkP = Atk * bai * tHitStopBai * PDataMSc.Passive_Data[8] * wBai * ComboBai[fComboCnt];
+            tAtkP = Atk * bai * tHitStopBai * PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_UP] * wBai * ComboBai[fComboCnt];
         }
         //コンボ無敵中は攻撃力半分
         if (ComboMutekiFlg)
@@ -1449,7 +1449,7 @@ public class PlayerScript : MonoBehaviour {
     }
     public float GetComboTimePassive()
     {
-        return (float)PDataMSc.Passive_Data[9];
+        return (float)PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_TIME];
     }
     void StartComboAction(int cno)
     {
@@ -1539,7 +1539,7 @@ public class PlayerScript : MonoBehaviour {
         {
             hit_num = 499;
         }
-        float bai = (float)ComboBai[hit_num] * (float)(PDataMSc.Passive_Data[8]);
+        float bai = (float)ComboBai[hit_num] * (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_UP]);
         return bai;
     }
 }

@@ -181,7 +181,7 @@ public class ResultManagerScript : MonoBehaviour {
             EndFlg = true;
         }
         //スキンドロップNEWマーク
-        if((int)PDataMSc.DropSkinData[0] != 0)
+        if(PDataMSc.DropSkinData[0] != EN_ITEM_KIND.EN_NON_ITEM)
         {
             DropItemDialogFlg = true;
         }

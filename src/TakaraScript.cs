@@ -31,7 +31,7 @@ public class TakaraScript : MonoBehaviour {
         //宝箱を有効にする.
         gameObject.SetActive(true);
         //宝箱を出現.
-        transform.position = new Vector3(pos.x, pos.y ,-14);
+        transform.position = new Vector3(pos.x, pos.y ,(float)EN_OBJ_Z.TAKARA);
         //次に進む処理を記述したコルーチンを開始.
         StartCoroutine(TakaraStartCoroutine());
     }   // Function : TakaraStart
