@@ -55,7 +55,7 @@ public class AlarmScript : MonoBehaviour {
         // Once the enemy reaches DIE or a later status, the warning is cancelled without calling
         // AlarmEnd, so no attack lands.
         if (BaseTekiSc != null && StartAlarmFlg == true &&
-            (int)BaseTekiSc.MyTekiSc.Teki_Status >= (int)EN_TEKI_STATUS.DIE)
+            BaseTekiSc.MyTekiSc.Teki_Status >= EN_TEKI_STATUS.DIE)
         {
             if (ScalTweener.IsPlaying() == true)
             {

@@ -84,7 +84,7 @@ public class ItemViewScript : MonoBehaviour
         SortList.Sort((ItemSortClass a, ItemSortClass b) => {
             // This sorts in descending order, so higher priorities come first. List.Sort is
             // unstable, so items with equal priority may come out in any order.
-            return (int)(b.Yuusendo - a.Yuusendo);
+            return b.Yuusendo - a.Yuusendo;
         });
     }
     // Start is called before the first frame update

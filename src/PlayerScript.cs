@@ -278,7 +278,7 @@ public class PlayerScript : MonoBehaviour {
         if (ratio < 0.5625f)
         {
             //わかりやすく
-            var a = (float)1136f / (sh / (sw / 640.0f));
+            var a = 1136f / (sh / (sw / 640.0f));
             //倍率を見て補正値をだす。
             var kousei_value = 1.0f - (1.0f - a) / 2.0f;
             kousei_value *= 180;
@@ -327,7 +327,7 @@ public class PlayerScript : MonoBehaviour {
         BaseBoneObj = PlayerAniBaseObj.transform.Find("bone").gameObject;
         PlayerAnimator.SetBool("JumpFlg", false);
         CreatePlayerData();
-        NowHp = (int)MaxHp;
+        NowHp = MaxHp;
         DrawHp();
         MutekiFlg = false;
         MutekiCt = 0.0f;
@@ -408,7 +408,7 @@ public class PlayerScript : MonoBehaviour {
         if (ComboMutekiCt > 0)
         {
             if (BattleMSc.GameStatus == EN_GAME_STATUS.RUN ||
-               (int)(BattleMSc.GameStatus) >= (int)(EN_GAME_STATUS.BOSS_RUN))
+               BattleMSc.GameStatus >= EN_GAME_STATUS.BOSS_RUN)
             {
                 ComboMutekiCt -= Time.deltaTime;
                 if (ComboMutekiCt <= 0)
@@ -610,11 +610,11 @@ public class PlayerScript : MonoBehaviour {
         if (ratio < 0.5625f)
         {
             //わかりやすく
-            var a = (float)1136f / (sh / (sw / 640.0f));
+            var a = 1136f / (sh / (sw / 640.0f));
             // On width-fit screens the hero's start height and scale are multiplied by the same
             // factor a that Start uses for the jump force, so the layout stays proportional.
-            gameObject.transform.position = new Vector3(0.0f,-4.125f * (float)a, 0.0f);
-            gameObject.transform.localScale *= (float)a;
+            gameObject.transform.position = new Vector3(0.0f,-4.125f * a, 0.0f);
+            gameObject.transform.localScale *= a;
         }
         else
         {
@@ -750,14 +750,14 @@ public class PlayerScript : MonoBehaviour {
     //スローの時間の表示の処理
     void DrawSlowGage()
     {
-        SlowGageSc.SetMyFillImage(SlowCt / (float)BaseSlowCt);
+        SlowGageSc.SetMyFillImage(SlowCt / BaseSlowCt);
     }
     //アニメーションのジャンプ時に攻撃する処理
     public void ActionAtk()
     {
         // Attacking, HP changes and experience are all gated on statuses ordered before
         // HIJYOU_END_WAIT, so the order of EN_PLAYER_STATUS matters.
-        if ((int)(PlayerStatus) < (int)(EN_PLAYER_STATUS.HIJYOU_END_WAIT))
+        if (PlayerStatus < EN_PLAYER_STATUS.HIJYOU_END_WAIT)
         {
             PlayerAnimator.SetTrigger("AtkTrig");
         }
@@ -937,13 +937,13 @@ public class PlayerScript : MonoBehaviour {
     //HPが変わった時の処理
     public void HpChange(int ch_hp)
     {
-        if ((int)(PlayerStatus) < (int)(EN_PLAYER_STATUS.HIJYOU_END_WAIT))
+        if (PlayerStatus < EN_PLAYER_STATUS.HIJYOU_END_WAIT)
         {
             //HP変更
             NowHp += ch_hp;
             if (NowHp > MaxHp)
             {
-                NowHp = (int)MaxHp;
+                NowHp = MaxHp;
             }
             SoundManager.Instance.PlaySE(EN_SE_SYSTEM.SE_PLAYER_DAMAGE);
             DrawHp();
@@ -1044,7 +1044,7 @@ public class PlayerScript : MonoBehaviour {
         yield return new WaitForSeconds(1.8f);
         // Experience is granted after a 1.8 s delay. It is dropped if the player has reached
         // HIJYOU_END_WAIT or a later status in the meantime.
-        if ((int)(PlayerStatus) >= (int)(EN_PLAYER_STATUS.HIJYOU_END_WAIT))
+        if (PlayerStatus >= EN_PLAYER_STATUS.HIJYOU_END_WAIT)
         {
             yield break;
         }
@@ -1380,7 +1380,7 @@ public class PlayerScript : MonoBehaviour {
         bool bigAtk = false;
         //チュートリアルにはクリティカルがない
         float ftRitu = Random.Range(0.0f, 100.0f);
-        if ((int)(BattleMSc.TutoKind) == (int)(EN_TUTORIAL_KIND.TUTO_NON))
+        if (BattleMSc.TutoKind == EN_TUTORIAL_KIND.TUTO_NON)
         {
             // The critical chance is 5% plus the passive bonus, and it applies only outside
             // tutorials. A critical multiplies damage by 2 times the EN_CRITICAL_DAMAGE passive.
@@ -1539,7 +1539,7 @@ public class PlayerScript : MonoBehaviour {
         {
             hit_num = 499;
         }
-        float bai = (float)ComboBai[hit_num] * (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_UP]);
+        float bai = ComboBai[hit_num] * (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_UP]);
         return bai;
     }
 }

@@ -325,7 +325,7 @@ public class ResultManagerScript : MonoBehaviour {
             ButtonLock = true;
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(EN_SE_SYSTEM.SE_PIRON, false);
 
-            var obj = (GameObject)Instantiate(PreDropItemDialogObj, DialogCanvasObj.transform);
+            var obj = Instantiate(PreDropItemDialogObj, DialogCanvasObj.transform);
            
             var script = obj.GetComponent<DropItemDialogScript> ();
 
@@ -339,7 +339,7 @@ public class ResultManagerScript : MonoBehaviour {
         {
             ButtonLock = true;
 
-            var obj = (GameObject)Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
+            var obj = Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
 
             var script = obj.GetComponent<PopupScript>();
             script.SetButtonCallBack(NewAreaDialogCallBack);
@@ -354,7 +354,7 @@ public class ResultManagerScript : MonoBehaviour {
         else if (ReviewDialogFlg == true)
         {
             ButtonLock = true;
-            var obj = (GameObject)Instantiate(PreReviewDialogObj, DialogCanvasObj.transform);
+            var obj = Instantiate(PreReviewDialogObj, DialogCanvasObj.transform);
 
             var script = obj.GetComponent<PopupScript>();
             script.SetButtonCallBack(ReviewCallBack);
@@ -374,7 +374,7 @@ public class ResultManagerScript : MonoBehaviour {
         {
             ButtonLock = true;
 
-            var obj = (GameObject)Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
+            var obj = Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
 
             var script = obj.GetComponent<PopupScript>();
             // Story-end and all-clear popups reuse the new-area callback, which only unlocks and
@@ -392,7 +392,7 @@ public class ResultManagerScript : MonoBehaviour {
         {
             ButtonLock = true;
 
-            var obj = (GameObject)Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
+            var obj = Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
 
             var script = obj.GetComponent<PopupScript>();
             script.SetButtonCallBack(NewAreaDialogCallBack);
@@ -420,14 +420,14 @@ public class ResultManagerScript : MonoBehaviour {
         //プレゼントダイアログ表示
         if (dougacount == 0 && PDataMSc.GameData.MovieMitaCt != 0)
         {
-            var obj = (GameObject)Instantiate(PreSpDougaDialogObj, DialogCanvasObj.transform);
+            var obj = Instantiate(PreSpDougaDialogObj, DialogCanvasObj.transform);
 
             var script = obj.GetComponent<PopupScript>();
             script.SetButtonCallBack(DougaDialogCallBack);
         }
         else
         {
-            var obj = (GameObject)Instantiate(PreDougaDialogObj, DialogCanvasObj.transform);
+            var obj = Instantiate(PreDougaDialogObj, DialogCanvasObj.transform);
 
             var script = obj.GetComponent<PopupScript>();
             script.SetButtonCallBack(DougaDialogCallBack);
@@ -672,7 +672,7 @@ public class ResultManagerScript : MonoBehaviour {
 
         AdMSc.HideCustomBanner();
 
-        var obj = (GameObject)Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
+        var obj = Instantiate(PreMini1ButtonDialog, DialogCanvasObj.transform);
 
         var script = obj.GetComponent<PopupScript>();
         script.SetButtonCallBack(DougaNGDialogCallBack);
@@ -765,7 +765,7 @@ public class ResultManagerScript : MonoBehaviour {
 
         AdMSc.HideCustomBanner();
 
-        var obj = (GameObject)Instantiate(PreHowToDialog, DialogCanvasObj.transform);
+        var obj = Instantiate(PreHowToDialog, DialogCanvasObj.transform);
 
         var script = obj.GetComponent<AsobikataScript>();
         script.SetCallBackFunc(AsobikataCallBack);

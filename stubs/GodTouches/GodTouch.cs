@@ -9,7 +9,7 @@ namespace GodTouches
 		public static GodPhase GetPhase()
 		{
 			if (Input.touchCount == 0) return GodPhase.None;
-			return (GodPhase)(int)Input.GetTouch(0).phase;
+			return (GodPhase)Input.GetTouch(0).phase;
 		}
 		public static Vector3 GetPosition()
 		{
