@@ -1461,12 +1461,10 @@ public class BattleManagerScript : MonoBehaviour
 
     public void Seikika(ref double num, ref int kei)
     {
-        double tmp_num;
         double tmp_num1;
         int tmp_kei;
 
-        tmp_num = num;
-        tmp_num1 = tmp_num;
+        tmp_num1 = num;
 
         tmp_kei = 0;
 

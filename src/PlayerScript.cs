@@ -563,8 +563,6 @@ public class PlayerScript : MonoBehaviour {
                 // a dive instead of a launch.
                 if (MarkerPos.x > -50.0f)
                 {              
-                    Vector3 mpos = gameObject.transform.position;
-                    mpos.z = 0.0f;
                     MarkerPos.z = 0.0f;
                     Vector3 mobj = (gameObject.transform.position - MarkerPos).normalized;
 

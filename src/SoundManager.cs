@@ -336,7 +336,6 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     {
 
         AudioClip[] TargetSEClip;
-        int SoudoNo = 0;
         float BalanceScale = 1f;
 
         
@@ -361,8 +360,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     /*** SE ****/
     public void PlaySE(EN_SE_SYSTEM se_kind,bool douji_non_flg = false)
     {
-        int index = (int)se_kind;
-        AudioSEPlay(index, douji_non_flg);
+        AudioSEPlay((int)se_kind, douji_non_flg);
     }
 
 

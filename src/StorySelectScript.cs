@@ -72,9 +72,7 @@ public class StorySelectScript : MonoBehaviour {
 	private int GetAreaNo( int sno ) {
 
 		// Three clears make one area, rounded up: 1..3 give 1, 4 gives 2, 7 gives 3.
-		int ct = ( sno - 1 ) / 3 + 1;
-
-		return ct;
+		return ( sno - 1 ) / 3 + 1;
 	}
 
 	//-----------
@@ -164,11 +162,11 @@ public class StorySelectScript : MonoBehaviour {
 		// RakutenErrFlg picks which settings dialog prefab takes over once this screen is gone.
 		if( !SingletonMonoBehaviour< GameManagerScript>.Instance.RakutenErrFlg ) {
 
-			GameObject obj = Instantiate ( PreSettingDialog, DialogCanvasObj.transform );
+			Instantiate ( PreSettingDialog, DialogCanvasObj.transform );
 		}
 		else {
 			//エラーあり
-			GameObject obj2 = Instantiate ( PreSettingDialog2Obj, DialogCanvasObj.transform );
+			Instantiate ( PreSettingDialog2Obj, DialogCanvasObj.transform );
 		}
 
 		Destroy( this.gameObject ) ;

@@ -204,11 +204,11 @@ public class TitleManagerScript : MonoBehaviour {
 		// Android always gets the second settings dialog, the same as when RakutenErrFlg is set.
 		if( SingletonMonoBehaviour< GameManagerScript>.Instance.RakutenErrFlg == false && Application.platform != RuntimePlatform.Android ) {
 
-			GameObject obj = Instantiate ( PreSettingDialog, DialogCanvasObj.transform );
+			Instantiate ( PreSettingDialog, DialogCanvasObj.transform );
 		}
 		else {
 			//エラーあり、またはAndroid
-			GameObject obj2 = Instantiate ( PreSettingDialog2Obj, DialogCanvasObj.transform );
+			Instantiate ( PreSettingDialog2Obj, DialogCanvasObj.transform );
 		}
 	}
 
