@@ -36,18 +36,18 @@ public static class GameHost
 	/// <summary>Runs one typed command; returns false on quit.</summary>
 	public static bool Execute(string line)
 	{
-		string[] a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		if (a.Length == 0) return true;
-		switch (a[0])
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return true;
+		switch (words[0])
 		{
 			case "quit": return false;
-			case "wait": Engine.Run(F(a[1])); break;
-			case "click": Click(a[1], a[2], a.Length > 3 ? (int?)int.Parse(a[3]) : null); break;
-			case "tap": Tap(F(a[1]), F(a[2])); break;
-			case "drag": Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]), F(a[5])); break;
-			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); break;
+			case "wait": Engine.Run(F(words[1])); break;
+			case "click": Click(words[1], words[2], words.Length > 3 ? (int?)int.Parse(words[3]) : null); break;
+			case "tap": Tap(F(words[1]), F(words[2])); break;
+			case "drag": Drag(F(words[1]), F(words[2]), F(words[3]), F(words[4]), F(words[5])); break;
+			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); break;
 			case "screen": foreach (string s in Screen()) Engine.Print(s); break;
-			default: Engine.Print("unknown command: " + a[0]); break;
+			default: Engine.Print("unknown command: " + words[0]); break;
 		}
 		return true;
 	}
@@ -57,10 +57,10 @@ public static class GameHost
 	/// of that name in the order the screen lists them.</summary>
 	public static GameObject Find(string name)
 	{
-		string[] k = name.Split('#');
+		string[] parts = name.Split('#');
 		var found = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-			.Where(g => g.name == k[0] || g.name == k[0] + "(Clone)");
-		return k.Length > 1 ? found.ElementAtOrDefault(int.Parse(k[1]) - 1) : found.OrderByDescending(g => g.GetInstanceID()).FirstOrDefault();
+			.Where(g => g.name == parts[0] || g.name == parts[0] + "(Clone)");
+		return parts.Length > 1 ? found.ElementAtOrDefault(int.Parse(parts[1]) - 1) : found.OrderByDescending(g => g.GetInstanceID()).FirstOrDefault();
 	}
 
 	/// <summary>What a button bound in the scene does: METHOD on the newest active object named NAME

@@ -153,8 +153,8 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         dpig = Screen.dpi / 160f;
 
         //バナー領域
-        float XPos = (float)Screen.width / dpig;
-        float YPos = (float)Screen.height / dpig;
+        float ScreenWidth = (float)Screen.width / dpig;
+        float ScreenHeight = (float)Screen.height / dpig;
         
 
         float Width = 320f;
@@ -165,7 +165,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
 
         // Width is the full screen width in those units, at least 300. Height keeps a 300:250
         // ratio and is at least 250, so a width of 360 gives a height of 300.
-        Width = XPos;
+        Width = ScreenWidth;
 
         if (Width < 300)
         {
@@ -181,7 +181,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         xpos = 0;
         // The top edge is 57% of the screen height in the same units; 1920 px at 480 dpi gives
         // 364.8.
-        ypos = YPos * 0.57f;
+        ypos = ScreenHeight * 0.57f;
 
         // ShowCustomBanner and HideCustomBanner address this ad as 0.
         AdfurikunSc.addCustomSizeAd(Cpid, xpos, ypos, Width, Height, AdfurikunBannerAd.AndroidTransition.NONE, viewflg);

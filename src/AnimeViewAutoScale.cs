@@ -17,9 +17,9 @@ public class AnimeViewAutoScale : MonoBehaviour
             float viewAreaHeight = Screen.height; 
             
             float viewY = viewAreaHeight / (Screen.width / 640f);
-            float diff = baseWidth / viewY;
+            float scale = baseWidth / viewY;
 
-            this.gameObject.transform.localScale *= diff;
+            this.gameObject.transform.localScale *= scale;
         }
     }
 }

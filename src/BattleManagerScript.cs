@@ -1075,7 +1075,7 @@ public class BattleManagerScript : MonoBehaviour
 
     EN_ITEM_KIND DropSkinData(EN_ITEM_KIND[] skin, float[] kaku, bool rare_flg = false)
     {
-        EN_ITEM_KIND DropSkin = EN_ITEM_KIND.EN_NON_ITEM;
+        EN_ITEM_KIND TmpDropSkin = EN_ITEM_KIND.EN_NON_ITEM;
 
         float tmp_rand = UnityEngine.Random.Range(0.0f, 100.0f);
 
@@ -1174,7 +1174,7 @@ public class BattleManagerScript : MonoBehaviour
             {
                 if (skin[i] == EN_ITEM_KIND.EN_TICKET)
                 {
-                    DropSkin = EN_ITEM_KIND.EN_TICKET;
+                    TmpDropSkin = EN_ITEM_KIND.EN_TICKET;
                     break;
                 }
 
@@ -1184,18 +1184,18 @@ public class BattleManagerScript : MonoBehaviour
                 // successful roll is never wasted.
                 if (PDataMSc.GameData.ItemLv[(int)skin[i]] < max_lv)
                 {
-                    DropSkin = skin[i];
+                    TmpDropSkin = skin[i];
                     break;
                 }
                 else
                 {
-                    DropSkin = EN_ITEM_KIND.EN_TICKET;
+                    TmpDropSkin = EN_ITEM_KIND.EN_TICKET;
                     break;
                 }
             }
         }
 
-        return DropSkin;
+        return TmpDropSkin;
     }
 
 

@@ -222,8 +222,8 @@ public class GameManagerScript : SingletonMonoBehaviour<GameManagerScript> {
 	private void NotifyUserInfoChanged (IDictionary<string, System.Object> userInfo)
 	{
 		// Throws if the unclaimedCount key is missing or is not an integer.
-		int UnclesimCt = int.Parse(userInfo ["unclaimedCount"].ToString ());
-		Debug.Log ("# unclaimedCount: " + UnclesimCt);
+		int unclaimedCount = int.Parse(userInfo ["unclaimedCount"].ToString ());
+		Debug.Log ("# unclaimedCount: " + unclaimedCount);
 
 	}
 }

@@ -144,8 +144,8 @@ public class ItemViewScript : MonoBehaviour
         // max is the number of slots for affordable items, and the whole list stops at 8. With 2
         // unaffordable items, max is 6, so 10 affordable items give 6 + 2 = 8 rows.
         int max = 4;
-        int count2 = OsusumeItemList_4.Count + OsusumeItemList_3.Count;//未所持総数
-        if (count2 < 4) { max = max + (4 - count2); }//未所持総数が４以下なら、所持分をふやす
+        int mishoji_count = OsusumeItemList_4.Count + OsusumeItemList_3.Count;//未所持総数
+        if (mishoji_count < 4) { max = max + (4 - mishoji_count); }//未所持総数が４以下なら、所持分をふやす
         // Affordable unlocks come before affordable upgrades, each in priority order.
         for (int ii = 0; ii < OsusumeItemList_1.Count; ii++)
         {

@@ -278,9 +278,9 @@ public class PlayerScript : MonoBehaviour {
         if (ratio < 0.5625f)
         {
             //わかりやすく
-            var a = 1136f / (sh / (sw / 640.0f));
+            var bairitu = 1136f / (sh / (sw / 640.0f));
             //倍率を見て補正値をだす。
-            var kousei_value = 1.0f - (1.0f - a) / 2.0f;
+            var kousei_value = 1.0f - (1.0f - bairitu) / 2.0f;
             kousei_value *= 180;
             //160以下にはならない
             if (kousei_value < 160.0f)
@@ -608,11 +608,11 @@ public class PlayerScript : MonoBehaviour {
         if (ratio < 0.5625f)
         {
             //わかりやすく
-            var a = 1136f / (sh / (sw / 640.0f));
+            var bairitu = 1136f / (sh / (sw / 640.0f));
             // On width-fit screens the hero's start height and scale are multiplied by the same
-            // factor a that Start uses for the jump force, so the layout stays proportional.
-            gameObject.transform.position = new Vector3(0.0f,-4.125f * a, 0.0f);
-            gameObject.transform.localScale *= a;
+            // factor bairitu that Start uses for the jump force, so the layout stays proportional.
+            gameObject.transform.position = new Vector3(0.0f,-4.125f * bairitu, 0.0f);
+            gameObject.transform.localScale *= bairitu;
         }
         else
         {
@@ -1374,7 +1374,7 @@ public class PlayerScript : MonoBehaviour {
     //プレイヤーの攻撃。
     void PlayerAtkFunc(TekiScript teki_sc, bool weak_flg, float bai)
     {
-        float tHitStopBai = 1.0f;
+        float tCriticalBai = 1.0f;
         bool bigAtk = false;
         //チュートリアルにはクリティカルがない
         float ftRitu = Random.Range(0.0f, 100.0f);
@@ -1385,7 +1385,7 @@ public class PlayerScript : MonoBehaviour {
             float fctRitu = 5.0f + (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_CRITICAL_KAKU]);
             if (ftRitu < fctRitu)
             {
-                tHitStopBai = 2.0f * (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_CRITICAL_DAMAGE]);
+                tCriticalBai = 2.0f * (float)(PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_CRITICAL_DAMAGE]);
                 bigAtk = true;
             }
         }
@@ -1409,11 +1409,11 @@ public class PlayerScript : MonoBehaviour {
             // Hit damage = Atk × hit-zone multiplier × critical factor × weak-spot factor × combo
             // multiplier. On the very first hit of a streak (count 0) the passive combo bonus in
             // EN_COMBO_UP is left out; from the second hit onward it is included.
-            tAtkP = Atk * bai * tHitStopBai * wBai * ComboBai[fComboCnt];
+            tAtkP = Atk * bai * tCriticalBai * wBai * ComboBai[fComboCnt];
         }
         else
         {
-            tAtkP = Atk * bai * tHitStopBai * PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_UP] * wBai * ComboBai[fComboCnt];
+            tAtkP = Atk * bai * tCriticalBai * PDataMSc.Passive_Data[(int)EN_PASSIVE_KIND.EN_COMBO_UP] * wBai * ComboBai[fComboCnt];
         }
         //コンボ無敵中は攻撃力半分
         if (ComboMutekiFlg)

@@ -32,7 +32,7 @@ public class StageStartStoryScript : MonoBehaviour
     private int TypeMojiCt;
     private float TypeMojiTimeCt;
 
-    private StringBuilder SB_b, SB_c,SB_d;
+    private StringBuilder SB_Typed, SB_Rest,SB_RestHidden;
 
     public GameObject SkipObj;
 
@@ -60,9 +60,9 @@ public class StageStartStoryScript : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        SB_b = new StringBuilder();
-        SB_c = new StringBuilder();
-        SB_d = new StringBuilder();
+        SB_Typed = new StringBuilder();
+        SB_Rest = new StringBuilder();
+        SB_RestHidden = new StringBuilder();
         
         SetumeiNo = 0;
 
@@ -74,7 +74,7 @@ public class StageStartStoryScript : MonoBehaviour
 
         TypeEffectFlg = false;
 
-        SetTutorialData();
+        SetStoryPage();
     }
 
     // Update is called once per frame
@@ -102,18 +102,18 @@ public class StageStartStoryScript : MonoBehaviour
 
                 TypeMojiCt++;  //これより表示したい文字数
                 
-                SB_b.Length = 0;
-                SB_b.Append(message_txt.Substring(0, TypeMojiCt));
+                SB_Typed.Length = 0;
+                SB_Typed.Append(message_txt.Substring(0, TypeMojiCt));
 
-                SB_c.Length = 0;
-                SB_c.Append(message_txt.Substring(TypeMojiCt));
+                SB_Rest.Length = 0;
+                SB_Rest.Append(message_txt.Substring(TypeMojiCt));
 
 
                 //一文が終わったときの処理
-                if (SB_c.ToString() == string.Empty)
+                if (SB_Rest.ToString() == string.Empty)
                 {
                     
-                    TextMesh.text = "<alpha=#FF>" + SB_b;
+                    TextMesh.text = "<alpha=#FF>" + SB_Typed;
                     TypeEffectEnd();
                 }
                 else
@@ -122,17 +122,17 @@ public class StageStartStoryScript : MonoBehaviour
                     // tag inside it cannot show untyped text. For example, with 10 of 30
                     // characters typed, 10 are opaque and 20 are transparent but still take up
                     // their space.
-                    SB_d.Length = 0;
-                    for (int i = 0; i < SB_c.Length; i++)
+                    SB_RestHidden.Length = 0;
+                    for (int i = 0; i < SB_Rest.Length; i++)
                     {
-                        SB_d.Append(SB_c[i]);
+                        SB_RestHidden.Append(SB_Rest[i]);
 
-                        if (SB_c[i] == '>')
+                        if (SB_Rest[i] == '>')
                         {
-                            SB_d.Append("<alpha=#00>");
+                            SB_RestHidden.Append("<alpha=#00>");
                         }
                     }
-                    TextMesh.text = "<alpha=#FF>" + SB_b + "<alpha=#00>" + SB_d;
+                    TextMesh.text = "<alpha=#FF>" + SB_Typed + "<alpha=#00>" + SB_RestHidden;
 
                     // Adding to the timer rather than setting it keeps one character per 0.05 s on
                     // average, even with uneven frames.
@@ -227,7 +227,7 @@ public class StageStartStoryScript : MonoBehaviour
     //--------------------------------------------
     //画面の設定
     //--------------------------------------------
-    private void SetTutorialData()
+    private void SetStoryPage()
     {
         
         TextMesh.text = string.Empty;
@@ -287,7 +287,7 @@ public class StageStartStoryScript : MonoBehaviour
                 TextMesh.enabled = false;
                 
                 //ここでiamge処理
-                bool anata_not_flg = false;
+                bool image_view_flg = false;
                 SkipObj.SetActive(false);
                 
                 // In each row of TutoStoryNo, -1 ends the image list, so each tap shows the next
@@ -304,11 +304,11 @@ public class StageStartStoryScript : MonoBehaviour
                     TouchOnFlg = true;
                     TouchLabelObj.SetActive(true);
                     ImageNo++;
-                    anata_not_flg = true;
+                    image_view_flg = true;
 
                 }
                 
-                if (!anata_not_flg)
+                if (!image_view_flg)
                 {
                     ViewClearNo++;
 
@@ -345,7 +345,7 @@ public class StageStartStoryScript : MonoBehaviour
                         SetumeiNo = 0;
                         Debug.Log("呼ぶ SetImageViewNo = " + ViewClearNo);
                         SetImageViewNo(ViewClearNo);
-                        SetTutorialData();
+                        SetStoryPage();
                     }
                 }
             }
@@ -353,7 +353,7 @@ public class StageStartStoryScript : MonoBehaviour
             {
                 TouchOnFlg = false;
                 SetumeiNo++;
-                SetTutorialData();
+                SetStoryPage();
             }
         }
         //文字表示効果中にタップしたとき

@@ -33,9 +33,9 @@ public class YomikaesiStoryScript : MonoBehaviour {
 	int FinishMojiNum;
 	int TypeMojiCt;
 	float TypeMojiTimeCt;
-	StringBuilder SB_b;
-	StringBuilder SB_c;
-	StringBuilder SB_d;
+	StringBuilder SB_Typed;
+	StringBuilder SB_Rest;
+	StringBuilder SB_RestHidden;
 
 	//--------
 	private GameObject OyaObj;
@@ -52,9 +52,9 @@ public class YomikaesiStoryScript : MonoBehaviour {
 	void Start () {
 
 		//物語読み返し
-		SB_b = new StringBuilder();
-		SB_c = new StringBuilder();
-		SB_d = new StringBuilder();
+		SB_Typed = new StringBuilder();
+		SB_Rest = new StringBuilder();
+		SB_RestHidden = new StringBuilder();
 
 		SetumeiNo = 0;
 
@@ -63,7 +63,7 @@ public class YomikaesiStoryScript : MonoBehaviour {
 		TouchOnFlg = false;
 		TypeEffectFlg = false;
 
-		SetTutorialData();
+		SetStoryPage();
 	}
 
 	//------
@@ -86,30 +86,30 @@ public class YomikaesiStoryScript : MonoBehaviour {
 				}
 
 				TypeMojiCt ++;
-				// The text is split at TypeMojiCt: SB_b is the typed part and SB_c is the rest.
-				SB_b.Length = 0;
-				SB_b.Append( st.Substring(0, TypeMojiCt ) );
+				// The text is split at TypeMojiCt: SB_Typed is the typed part and SB_Rest is the rest.
+				SB_Typed.Length = 0;
+				SB_Typed.Append( st.Substring(0, TypeMojiCt ) );
 
-				SB_c.Length = 0;
-				SB_c.Append( st.Substring( TypeMojiCt ) );
+				SB_Rest.Length = 0;
+				SB_Rest.Append( st.Substring( TypeMojiCt ) );
 
-				if( SB_c.ToString() == string.Empty ) {
-					TextMesh.text = "<alpha=#FF>" + SB_b;
+				if( SB_Rest.ToString() == string.Empty ) {
+					TextMesh.text = "<alpha=#FF>" + SB_Typed;
 					TypeEffectEnd();
 				}
 				else {
-					SB_d.Length = 0;
+					SB_RestHidden.Length = 0;
 					// The untyped rest is drawn fully transparent, so the layout does not move
 					// while typing. The alpha is set again after every '>' because a tag inside
 					// the rest could change it.
-					for( int i = 0; i < SB_c.Length; i ++ ) {
-						SB_d.Append( SB_c[ i ] );
-						if( SB_c[ i ] == '>' ) {
-							SB_d.Append( "<alpha=#00>" );
+					for( int i = 0; i < SB_Rest.Length; i ++ ) {
+						SB_RestHidden.Append( SB_Rest[ i ] );
+						if( SB_Rest[ i ] == '>' ) {
+							SB_RestHidden.Append( "<alpha=#00>" );
 						}
 					}
 
-					TextMesh.text = "<alpha=#FF>" + SB_b + "<alpha=#00>" + SB_d;
+					TextMesh.text = "<alpha=#FF>" + SB_Typed + "<alpha=#00>" + SB_RestHidden;
 
 					// One character every 0.05 seconds. Adding the interval rather than resetting
 					// keeps the pace steady when frames run slow.
@@ -122,7 +122,7 @@ public class YomikaesiStoryScript : MonoBehaviour {
 
 	//-----
 	//押しが示し
-	private void SetTutorialData() {
+	private void SetStoryPage() {
 
 		TextMesh.text = string.Empty;
 		TouchLabelObj.SetActive( false );
@@ -247,7 +247,7 @@ public class YomikaesiStoryScript : MonoBehaviour {
 				TouchOnFlg = false;
 				SetumeiNo ++;
 
-				SetTutorialData();
+				SetStoryPage();
 
 			}
 
@@ -350,7 +350,7 @@ public class YomikaesiStoryScript : MonoBehaviour {
 
 		SetumeiNo = 0;
 
-		SetTutorialData();
+		SetStoryPage();
 
 		//次へボタン非表示
 		NextButtonObj.SetActive( false );
