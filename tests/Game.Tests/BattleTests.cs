@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// The battle (jobs 13-17) through BattleScene as the host builds it, then the rules under it.
+// The battle through BattleScene as the host builds it, then the rules under it.
 public class BattleTests
 {
     static PlayerDataManagerScript PD => SingletonMonoBehaviour<PlayerDataManagerScript>.Instance;

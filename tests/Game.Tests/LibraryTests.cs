@@ -5,7 +5,7 @@ using System.Text;
 using MsgPack;
 using Xunit;
 
-// Job 26: the MsgPack BoxingPacker library part.
+// The MsgPack BoxingPacker library part.
 public class LibraryTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 9-12: area select (list, pick, back to the title), the item screen and the shop, through
+// Area select (list, pick, back to the title), the item screen and the shop, through
 // AreaSelectScene as the host builds it.
 public class MenuTests
 {
@@ -137,7 +137,7 @@ public class MenuTests
     public void AnUpgradeShortOfTicketsIsRefusedAndMaxLevelEndsUpgrades()
     {
         int kind = (int)EN_ITEM_KIND.EN_TAKARA_UP1;
-        Open(() => { Pdm.AddItemData((EN_ITEM_KIND)kind, true, 9); Pdm.SetChTicket(8, true); });
+        Open(() => { Pdm.AddItemData(EN_ITEM_KIND.EN_TAKARA_UP1, true, 9); Pdm.SetChTicket(8, true); });
         Click("AreaSelectManager", "ItemButtonOn");
         Click("Tab1", "TabTouch");
         ItemScript row = Rows().Last();
@@ -164,7 +164,7 @@ public class MenuTests
     {
         Open(() =>
         {
-            for (int i = 0; i < 57; i++)
+            for (int i = 0; i < (int)EN_ITEM_KIND.EN_ITEM_MAXNUM; i++)
                 if (Pdm.ExItemData.param[i].Osusume != 0) Pdm.AddItemData((EN_ITEM_KIND)i, true, Pdm.ExItemData.param[i].MaxLv);
         });
         Click("AreaSelectManager", "ItemButtonOn");

@@ -5,8 +5,8 @@ using NCMB;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18 (result screen), 19 (present video), 20 (ranking), 21 (ads) and 27 (iOSRankingUtility),
-// through ResultScene; each test sets the battle's results before the result's Start runs.
+// The result screen, the present video, the ranking, the ads and iOSRankingUtility, through
+// ResultScene; each test sets the battle's results before the result's Start runs.
 public class ResultTests
 {
 	static PlayerDataManagerScript P => PlayerDataManagerScript.Instance;
@@ -40,7 +40,7 @@ public class ResultTests
 		Run.Boot("ResultScene");
 		Score(1234567, 1234567);
 		P.ResultNextAreaFlg = P.ResultStoryEndFlg = P.ResultStageEndFlg = true;
-		P.DropSkinData[0] = (EN_ITEM_KIND)5;
+		P.DropSkinData[0] = EN_ITEM_KIND.EN_JUMPNUM_UP4;
 		P.NewSkinFlg[0] = true;
 		P.GameData.ReviewCt = 0;
 		P.GameData.PlayCt = 2;
@@ -49,7 +49,7 @@ public class ResultTests
 		Assert.Equal("1,234,567", Text("HiScoreText"));
 		Assert.Equal("1", Text("RankingText"));
 		Assert.NotNull(GameHost.Find("NewHiScore"));
-		Assert.Equal(P.ExItemData.param[5].Setumei, Top.transform.Find("Item0").Find("SetumeiText").GetComponent<TMPro.TextMeshProUGUI>().text);
+		Assert.Equal(P.ExItemData.param[(int)EN_ITEM_KIND.EN_JUMPNUM_UP4].Setumei, Top.transform.Find("Item0").Find("SetumeiText").GetComponent<TMPro.TextMeshProUGUI>().text);
 		Click("DropItemDialog", "CloseButtonOn");
 		string ok = "Mini1ButtonDialog";
 		foreach (var (name, title) in new[] { (ok, "エリア解放"), ("ReviewDialog", "レビューのお願い"), ("DougaDialog", "プレゼント"), (ok, "ストーリークリア"), (ok, "全エリアクリア") })

@@ -1,8 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 24 and 25 (the reward-SDK sample's Main and Missions scenes), 22 (the news web view) and
-// job 4's reward part (the title's settings dialog when the reward service is offline).
+// The reward-SDK sample's Main and Missions scenes, the reward service offline, and the news web view.
 public class SampleTests
 {
     static void Click(string name, string method)

@@ -5,7 +5,7 @@ using MsgPack;
 using UnityEngine;
 using Xunit;
 
-// Job 2 (save data) and the data tables under it, through PlayerDataManagerScript as the title brings it up.
+// The save data and the data tables under it, through PlayerDataManagerScript as the title brings it up.
 public class SaveTests
 {
     static PlayerDataManagerScript Pdm => SingletonMonoBehaviour<PlayerDataManagerScript>.Instance;

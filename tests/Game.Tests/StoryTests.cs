@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// Job 5 (story reread from the title's settings) and the story readers, how-to pages and
+// The story reread from the title's settings, and the story readers, how-to pages and
 // tutorial images the host builds in host/Stories.cs.
 public class StoryTests
 {

@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 1, 3, 4, 6, 7, 8 and 23 through TitleScene as the host builds it, and the rules under them.
+// Start-up, tap to start, the settings dialog, share, leaderboard, special site and sound, through
+// TitleScene as the host builds it, and the rules under them.
 public class TitleTests
 {
     static readonly Type[] ManagerTypes = { typeof(GameManagerScript), typeof(PlayerDataManagerScript), typeof(SoundManager),
