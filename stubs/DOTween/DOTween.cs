@@ -76,7 +76,6 @@ namespace DG.Tweening
 		internal Tweener(float duration, Action begin, Action<float> apply) { this.duration = duration; this.begin = begin; this.apply = apply; }
 		internal override void Begin() { begin?.Invoke(); }
 		internal override void Apply(float t) { apply(t); }
-		internal bool isRelative => relative;
 	}
 
 	public class Sequence : Tween
@@ -117,7 +116,7 @@ namespace DG.Tweening
 
 		static DOTween()
 		{
-			Engine_Hook.Install(Tick, () => running.Clear());
+			UnityEngine.EngineHooks.AddTweenTick(Tick, () => running.Clear());
 		}
 		internal static T Add<T>(T t) where T : Tween { running.Add(t); return t; }
 		internal static void Detach(Tween t) { running.Remove(t); }
@@ -144,12 +143,6 @@ namespace DG.Tweening
 			return Add(new Tweener(duration, () => start = getter(), t => setter((int)Math.Round(start + (endValue - start) * t))));
 		}
 		internal static Tweener Make(float duration, Action begin, Action<float> apply) { return Add(new Tweener(duration, begin, apply)); }
-	}
-
-	/// <summary>Hooks the tween update into the engine stand-in's frame (after Update, before LateUpdate).</summary>
-	static class Engine_Hook
-	{
-		internal static void Install(Action<float> tick, Action reset) { UnityEngine.EngineHooks.AddTweenTick(tick, reset); }
 	}
 
 	public static class TweenSettingsExtensions
@@ -181,16 +174,16 @@ namespace DG.Tweening
 
 	public static class ShortcutExtensions
 	{
-		static Tweener V3(float d, Func<Vector3> get, Action<Vector3> set, Vector3 end, Tween[] self)
+		static Tweener V3(float d, Func<Vector3> get, Action<Vector3> set, Vector3 end)
 		{
 			Vector3 start = Vector3.zero;
 			Tweener tw = null;
-			tw = DOTween.Make(d, () => start = get(), t => set(Vector3.LerpUnclamped(start, tw.isRelative ? start + end : end, t)));
+			tw = DOTween.Make(d, () => start = get(), t => set(Vector3.LerpUnclamped(start, tw.relative ? start + end : end, t)));
 			return tw;
 		}
-		public static Tweener DOScale(this Transform tr, Vector3 end, float d) { return V3(d, () => tr.localScale, v => { if (tr != null) tr.localScale = v; }, end, null); }
+		public static Tweener DOScale(this Transform tr, Vector3 end, float d) { return V3(d, () => tr.localScale, v => { if (tr != null) tr.localScale = v; }, end); }
 		public static Tweener DOScale(this Transform tr, float end, float d) { return tr.DOScale(new Vector3(end, end, end), d); }
-		public static Tweener DOLocalMove(this Transform tr, Vector3 end, float d, bool snapping = false) { return V3(d, () => tr.localPosition, v => { if (tr != null) tr.localPosition = v; }, end, null); }
+		public static Tweener DOLocalMove(this Transform tr, Vector3 end, float d, bool snapping = false) { return V3(d, () => tr.localPosition, v => { if (tr != null) tr.localPosition = v; }, end); }
 		public static Tweener DOLocalRotate(this Transform tr, Vector3 end, float d)
 		{
 			Vector3 start = Vector3.zero;

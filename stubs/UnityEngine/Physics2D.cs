@@ -59,10 +59,10 @@ namespace UnityEngine
 		public Transform transform => collider.transform;
 	}
 
-	public struct Bounds2
+	public struct Bounds
 	{
 		public Vector2 min, max;
-		public bool Overlaps(Bounds2 o, float eps = 0f) { return min.x - eps < o.max.x && o.min.x - eps < max.x && min.y - eps < o.max.y && o.min.y - eps < max.y; }
+		public bool Overlaps(Bounds o, float eps = 0f) { return min.x - eps < o.max.x && o.min.x - eps < max.x && min.y - eps < o.max.y && o.min.y - eps < max.y; }
 		public Vector2 center => (min + max) / 2f;
 	}
 
@@ -86,7 +86,7 @@ namespace UnityEngine
 		{
 			if (other == null || !other.Live) return false;
 			foreach (Collider2D c in gameObject.GetComponentsInChildren<Collider2D>())
-				if (c.Live && !c.isTrigger && c != other && c.Bounds.Overlaps(other.Bounds, Physics2D.ContactSlop)) return true;
+				if (c.Live && !c.isTrigger && c != other && c.bounds.Overlaps(other.bounds, Physics2D.ContactSlop)) return true;
 			return false;
 		}
 	}
@@ -98,17 +98,17 @@ namespace UnityEngine
 		public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 		internal bool Live => !destroyed && enabled && gameObject != null && gameObject.activeInHierarchy;
 		internal virtual Vector2 HalfSize => Vector2.zero;
-		internal Bounds2 Bounds
+		internal Bounds bounds
 		{
 			get
 			{
 				Vector3 s = transform.lossyScale;
 				Vector2 c = transform.TransformPoint(new Vector3(offset.x, offset.y, 0));
 				Vector2 h = new Vector2(HalfSize.x * Math.Abs(s.x), HalfSize.y * Math.Abs(s.y));
-				return new Bounds2 { min = c - h, max = c + h };
+				return new Bounds { min = c - h, max = c + h };
 			}
 		}
-		public bool IsTouching(Collider2D other) { return Live && other != null && other.Live && Bounds.Overlaps(other.Bounds, Physics2D.ContactSlop); }
+		public bool IsTouching(Collider2D other) { return Live && other != null && other.Live && bounds.Overlaps(other.bounds, Physics2D.ContactSlop); }
 		/// <summary>Fills results with the colliders that overlap this one and pass the filter.</summary>
 		public int OverlapCollider(ContactFilter2D filter, Collider2D[] results)
 		{
@@ -118,7 +118,7 @@ namespace UnityEngine
 			{
 				if (n >= results.Length) break;
 				if (c == this || !filter.Accepts(c)) continue;
-				if (Bounds.Overlaps(c.Bounds)) results[n++] = c;
+				if (bounds.Overlaps(c.bounds)) results[n++] = c;
 			}
 			return n;
 		}
@@ -177,7 +177,7 @@ namespace UnityEngine
 					Rigidbody2D ra = a.attachedRigidbody, rc = c.attachedRigidbody;
 					if ((ra == null && rc == null) || ra == rc) continue;
 					bool trigger = a.isTrigger || c.isTrigger;
-					if (!a.Bounds.Overlaps(c.Bounds, trigger ? 0f : ContactSlop)) continue;
+					if (!a.bounds.Overlaps(c.bounds, trigger ? 0f : ContactSlop)) continue;
 					var key = (a, c);
 					now.Add(key);
 					if (overlaps.Contains(key)) { if (trigger) { Send(a, "OnTriggerStay2D", c); Send(c, "OnTriggerStay2D", a); } continue; }
@@ -206,7 +206,7 @@ namespace UnityEngine
 					if (other.isTrigger || !other.Live || other.attachedRigidbody == b) continue;
 					Rigidbody2D ob = other.attachedRigidbody;
 					if (ob != null && ob.bodyType == RigidbodyType2D.Dynamic) continue;
-					Bounds2 m = mine.Bounds, o = other.Bounds;
+					Bounds m = mine.bounds, o = other.bounds;
 					if (!m.Overlaps(o)) continue;
 					float dx = Math.Min(m.max.x - o.min.x, o.max.x - m.min.x);
 					float dy = Math.Min(m.max.y - o.min.y, o.max.y - m.min.y);
@@ -230,7 +230,7 @@ namespace UnityEngine
 
 		static Collision2D Collide(Collider2D self, Collider2D other)
 		{
-			Bounds2 a = self.Bounds, o = other.Bounds;
+			Bounds a = self.bounds, o = other.bounds;
 			Vector2 point = new Vector2(Math.Max(a.min.x, o.min.x) / 2f + Math.Min(a.max.x, o.max.x) / 2f, Math.Max(a.min.y, o.min.y) / 2f + Math.Min(a.max.y, o.max.y) / 2f);
 			var cp = new ContactPoint2D { point = point, normal = (a.center - o.center).normalized, collider = other };
 			return new Collision2D { collider = other, contacts = new[] { cp } };
